@@ -1,0 +1,32 @@
+namespace Game
+{
+    public enum GamepadButton
+    {
+        A,
+        B,
+        X,
+        Y,
+        Back,
+        Start,
+        LB,
+        RB,
+        LT,
+        RT,
+        DPad,
+        DUp,
+        DLeft,
+        DDown,
+        DRight,
+        LS,
+        LSUp,
+        LSLeft,
+        LSDown,
+        LSRight,
+        RS,
+        RSUp,
+        RSLeft,
+        RSDown,
+        RSRight,
+        None
+    }
+}

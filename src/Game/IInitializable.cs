@@ -1,0 +1,8 @@
+namespace Game
+{
+    public interface IInitializable
+    {
+        bool IsActive { get; }
+        void Initialize();
+    }
+}

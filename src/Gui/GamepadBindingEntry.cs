@@ -1,0 +1,54 @@
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace App.Menus
+{
+  internal class GamepadBindingEntry : Game.BindingEntry
+  {
+    private Game.GamepadButton currentGamepadButton;
+
+    public GamepadBindingEntry(Game.MenuOption option, string text, System.Action onPress)
+      : base(option, text, onPress)
+    {
+    }
+
+    public void SetButton(Game.GamepadButton button) => currentGamepadButton = button;
+
+    protected override bool CaptureInput()
+    {
+      if (Game.Input2.Keyboard().WasKeyPressed(Keys.Escape) || Game.Input2.Mouse().WasRightClicked())
+      {
+        reading = false;
+      }
+      else
+      {
+        if (Game.Input2.Gamepad().AnyButtonPressed())
+        {
+          Game.GamepadButton button = Game.Input2.Gamepad().FirstPressedButton();
+          if (button == currentGamepadButton || !Game.GameSettings.gamepad.ContainsValue(button) && !Game.GamepadInput.IsMoveButton(button))
+          {
+            if (button != Game.GamepadButton.Back && button != Game.GamepadButton.Start && button != Game.GamepadButton.None)
+              currentGamepadButton = button;
+            reading = false;
+            return reading;
+          }
+        }
+      }
+      return reading;
+    }
+
+    protected override void ApplyBinding() => Game.GameSettings.gamepad[Game.Input2.ParseAction(Alignment())] = currentGamepadButton;
+
+    protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetLabel2(spriteBatch, top);
+
+    protected string GetLabel2(SpriteBatch spriteBatch, int top)
+    {
+      string str;
+      if (!reading)
+        str = Game.TextRenderer2.buttonChar.ToString() + currentGamepadButton.ToString();
+      else
+        str = "...";
+      return " " + str;
+    }
+  }
+}

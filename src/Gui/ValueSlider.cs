@@ -1,0 +1,86 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace Game
+{
+  internal class ValueSlider : MenuItem, IInitializable
+  {
+    private Action onDrag;
+    private Percentage percentage;
+    private HealthBar bar;
+    private bool _closed;
+
+    public Percentage GetValue() => percentage;
+
+    private void SetValue(Percentage value) => percentage = value;
+
+    public bool IsActive()
+    {
+      bool closed = _closed;
+      _closed = false;
+      return closed;
+    }
+
+    private void SetClosed(bool value) => _closed = value;
+
+    public ValueSlider(MenuOption option, System.Action onPress, System.Action onDrag)
+      : base(option, "", onPress)
+    {
+      bar = new HealthBar();
+      this.onDrag = onDrag;
+    }
+
+    public override void OnPress()
+    {
+      onPress?.Invoke();
+    }
+
+    public void Initialize()
+    {
+      if (Input2.Mouse().WasReleased(MouseButton.Left))
+      {
+        SetClosed(true);
+        return;
+      }
+      int position = Math.Min(Math.Max(Input2.Mouse().Position().X - MenuManager.StartPosition.X - 1, 0), 100);
+      if ((int) GetValue() != position)
+      {
+        SetValue((Percentage) position);
+        onDrag?.Invoke();
+      }
+    }
+
+    public void SetValueFromInt(int value)
+    {
+      SetValue((Percentage) value);
+    }
+
+    public override void Increase()
+    {
+      SetValue((Percentage) ((int) GetValue() + 10));
+      onDrag?.Invoke();
+    }
+
+    public override void Alternate()
+    {
+      SetValue((Percentage) ((int) GetValue() - 10));
+      onDrag?.Invoke();
+    }
+
+    public override bool DrawItem(ref string text, int top, bool selected, SpriteBatch spriteBatch)
+    {
+      bar.SetBorderColor(EpisodeTheme.Ingame & selected ? EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode) : EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.CurrentEpisode));
+      bar.SetFillColor(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode));
+      bar.DrawBar(spriteBatch, new Rectangle(MenuManager.StartPosition.X, top + 1, 102, TextRenderer2.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false)) - 6), GetValue());
+      return true;
+    }
+
+    public void DrawOverlay(SpriteBatch spriteBatch)
+    {
+    }
+
+    void IInitializable.Draw(SpriteBatch spriteBatch) => DrawOverlay(spriteBatch);
+  }
+}

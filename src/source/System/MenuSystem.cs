@@ -1,0 +1,376 @@
+using System;
+using System.Collections.Generic;
+using App.Menus;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Game;
+
+abstract class MenuScreen
+{
+    protected MainGame engine;
+
+    private MenuPage menuState;
+    private List<MenuItem> items;
+    private int result = -1;
+    private int prevSelected = 0;
+
+    /// <summary>
+    /// The MenuPage
+    /// </summary>
+    public MenuPage CurrentScreen => menuState;
+    /// <summary>
+    /// The result after the user has selected an item, -1 Means it is in progress, or the user has not finished selecting.
+    /// </summary>
+    public int SelectedIndex => result;
+    /// <summary>
+    /// Is the Current result -1
+    /// </summary>
+    public bool HasNoSelection => SelectedIndex == -1;
+    /// <summary>
+    /// return the item count
+    /// </summary>
+    public int ItemCount => items.Count;
+
+    /// <summary>
+    /// Creates a new Menu Screen
+    /// </summary>
+    /// <param name="engine"></param>
+    public MenuScreen(MainGame engine)
+    {
+        this.engine = engine;
+
+        this.items = new List<MenuItem>();
+
+        this.result = 0;
+        this.prevSelected = 0;
+    }
+
+    /// <summary>
+    /// Called when the screen is opened
+    /// </summary>
+    public virtual void OnOpen() { }
+
+    protected void ShowRootScreen()
+    {
+        if (EpisodeTheme.Ingame)
+        {
+            NavigateTo(MenuPage.Ingame);
+        }
+        else
+        {
+            NavigateTo(MenuPage.Main);
+        }
+    }
+
+    protected void NavigateTo(MenuPage state)
+    {
+        this.menuState = state;
+        SelectAction(MenuOption.Back);
+    }
+
+    protected void AddItem(MenuItem item)
+    {
+        this.items.Add(item);
+    }
+
+    /// <summary>
+    /// Get the Menu Option and tries to cast it.
+    /// </summary>
+    /// <typeparam name="T">The type to cast the item to</typeparam>
+    /// <param name="action">the MenuOption to get</param>
+    /// <returns></returns>
+    public T FindItem<T>(MenuOption action) where T : MenuItem
+    {
+        foreach (MenuItem item in items)
+        {
+            if (item.Alignment == action)
+            {
+                T t = item as T;
+                if (t != null)
+                {
+                    return t;
+                }
+            }
+        }
+
+        return null;
+    }
+
+    /// <summary>
+    /// Is current selected
+    /// </summary>
+    /// <param name="action">The MenuOption to get</param>
+    /// <returns></returns>
+    protected bool IsItemSelected(MenuOption action)
+    {
+        if (result != -1)
+        {
+            if (items[result].HasAction && items[result].Alignment == action)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// The current selected options MenuOption
+    /// </summary>
+    /// <returns></returns>
+    public MenuOption GetSelectedAction()
+    {
+        if (result == -1)
+        {
+            return MenuOption.None;
+        }
+        return this.items[result].Alignment;
+    }
+
+    /// <summary>
+    /// Set menu option visible but disabled or enabled.
+    /// </summary>
+    /// <param name="action">The MenuOption to set</param>
+    /// <param name="visible">visible value</param>
+    public void SetItemState(MenuOption action, bool visible)
+    {
+        foreach (MenuItem item in items)
+        {
+            if (item.Alignment == action)
+            {
+                item.SetInverted(visible);
+            }
+        }
+    }
+
+    protected KeyboardBindingEntry GetKeyBinding(MenuOption action)
+    {
+        KeyboardBindingEntry button = FindItem<KeyboardBindingEntry>(action);
+        if (button != null)
+        {
+            button.StartReading();
+        }
+        return button;
+    }
+
+    protected GamepadBindingEntry GetButtonBinding(MenuOption action)
+    {
+        GamepadBindingEntry item = FindItem<GamepadBindingEntry>(action);
+        if (item != null)
+        {
+            item.StartReading();
+        }
+        return item;
+    }
+
+    /// <summary>
+    /// Select Next Item
+    /// </summary>
+    public void SelectNext()
+    {
+        var count = 0;
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (!items[i].Selected)
+                count++;
+        }
+        if (result < count - 1)
+        {
+            var next = result;
+            result = next + 1;
+        }
+        else
+        {
+            result = 0;
+        }
+        var t = 0;
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (!items[i].Selected)
+            {
+                if (t == result)
+                {
+                    if (!items[i].HasAction)
+                    {
+                        this.SelectNext();
+                    }
+                    return;
+                }
+                t++;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Selects Previous Item
+    /// </summary>
+    public void SelectPrevious()
+    {
+        var count = 0;
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (!items[i].Selected)
+                count++;
+        }
+        if (result > 0)
+        {
+            var prev = result;
+            result = prev - 1;
+        }
+        else
+        {
+            result = count - 1;
+        }
+        var t = 0;
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (!items[i].Selected)
+            {
+                if (t == result)
+                {
+                    if (!items[i].HasAction)
+                    {
+                        this.SelectPrevious();
+                    }
+                    return;
+                }
+                t++;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Select Item
+    /// </summary>
+    /// <param name="index">The Index to select</param>
+    public void SelectIndex(int index)
+    {
+        if (index > -1 && items[index].HasAction)
+        {
+            this.result = index;
+        }
+        else
+        {
+            this.result = -1;
+        }
+    }
+
+    /// <summary>
+    /// Select Item
+    /// </summary>
+    /// <param name="action">The Menu Option to select</param>
+    public void SelectAction(MenuOption action)
+    {
+        result = -1;
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (items[i].Alignment == action)
+            {
+                if (items[i].HasAction)
+                {
+                    result = i;
+                }
+            }
+        }
+    }
+
+    public void SelectItemAtMouse()
+    {
+        if (Input2.Mouse.Position.X > 0 && Input2.Mouse.Position.X < DisplayWindow.Width)
+        {
+            result = -1;
+            int t = 0;
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (!items[i].Selected)
+                {
+                    if (items[i].HasAction && Input2.Mouse.Position.Y > MenuManager.StartPosition.Y + t * 37 && Input2.Mouse.Position.Y < MenuManager.StartPosition.Y + (t + 1) * 37)
+                    {
+                        result = t;
+                        break;
+                    }
+                    t++;
+                }
+            }
+        }
+    }
+
+    public void ActivateBack()
+    {
+        SelectAction(MenuOption.Back);
+        if (result != -1)
+        {
+            items[result].Select();
+        }
+    }
+
+    public void ActivateSelected()
+    {
+        if (result != -1)
+        {
+            int t = 0;
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (!items[i].Selected)
+                {
+                    if (t == result)
+                    {
+                        items[i].Select();
+                    }
+                    t++;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Handles MoveRight input
+    /// </summary>
+    public virtual void AdjustRight()
+    {
+        if (result != -1)
+        {
+            items[result].Alternate();
+        }
+    }
+
+    /// <summary>
+    /// Handles MoveLeft input
+    /// </summary>
+    public virtual void AdjustLeft()
+    {
+        if (result != -1)
+        {
+            items[result].Deselect();
+        }
+    }
+
+    /// <summary>
+    /// Has the result Changed between frames
+    /// </summary>
+    /// <returns></returns>
+    public bool SelectionChanged()
+    {
+        bool changed = prevSelected != result && !(result == -1);
+        prevSelected = result;
+        return changed;
+    }
+
+    /// <summary>
+    /// Draw Option Items
+    /// </summary>
+    /// <param name="spriteBatch"></param>
+    /// <param name="sprite"></param>
+    public void DrawItems(SpriteBatch spriteBatch, AnimatedSprite sprite)
+    {
+        int t = 0;
+        for (int i = 0; i < items.Count; i++)
+        {
+            if (!items[i].Selected)
+            {
+                MenuItem option = items[i];
+                option.DrawItem(spriteBatch, sprite?.GetFrame(t), MenuManager.StartPosition.Y + t * 37, t == result);
+                t++;
+            }
+        }
+    }
+}
