@@ -1,8 +1,11 @@
+using Microsoft.Xna.Framework.Graphics;
+
 namespace Game
 {
     public interface IInitializable
     {
-        bool IsActive { get; }
+        bool IsActive();
         void Initialize();
+        void Draw(SpriteBatch spriteBatch);
     }
 }

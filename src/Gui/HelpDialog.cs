@@ -48,7 +48,7 @@ namespace Game
         ++page;
       else if (page > 0 && Input2.IsLeftPressed())
         --page;
-      if (Input2.IsCancelPressed() || Input2.IsConfirmPressed(Input2.Mouse().WasClicked()))
+      if (Input2.IsCancelPressed() || Input2.IsConfirmPressed(Input2.Mouse.IsPressed(MouseButton.Left)))
       {
         SetClosed(true);
         page = 0;

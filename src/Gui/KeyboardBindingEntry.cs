@@ -25,15 +25,15 @@ namespace App.Menus
 
     protected override bool CaptureInput()
     {
-      if (Game.Input2.Keyboard().WasKeyPressed(Keys.Escape) || Game.Input2.Mouse().WasRightClicked() || Game.Input2.Gamepad().AnyButtonPressed())
+      if (Game.Input2.Keyboard.WasKeyPressed(Keys.Escape) || Game.Input2.Mouse.IsPressed(Game.MouseButton.Right) || Game.Input2.Gamepad.AnyButtonPressed())
       {
         reading = false;
       }
       else
       {
-        if (Game.Input2.Keyboard().AnyKeyPressed())
+        if (Game.Input2.Keyboard.AnyKeyPressed())
         {
-          Keys[] keys = Game.Input2.Keyboard().GetPressedKeys();
+          Keys[] keys = Game.Input2.Keyboard.GetPressedKeys2();
           var key = keys[0];
           if (keys.Length > 1 && Array.IndexOf(keys, Keys.RightAlt) > -1)
             key = Keys.RightAlt;
@@ -51,7 +51,7 @@ namespace App.Menus
       return reading;
     }
 
-    protected override void ApplyBinding() => Game.GameSettings.keyboard[Game.Input2.ParseAction(Alignment())] = currentKey;
+    protected override void ApplyBinding() => Game.GameSettings.keyboard[Game.Input2.ParseAction(Alignment)] = currentKey;
 
     protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetLabel3(spriteBatch, top);
 
@@ -59,7 +59,7 @@ namespace App.Menus
     {
       string str;
       if (!reading)
-        str = Game.TextRenderer2.keyOpenChar.ToString() + Game.Input2.Keyboard().GetKeyName(currentKey) + Game.TextRenderer2.keyCloseChar.ToString();
+        str = Game.TextRenderer2.keyOpenChar.ToString() + Game.Input2.Keyboard.KeyToText(currentKey) + Game.TextRenderer2.keyCloseChar.ToString();
       else
         str = "...";
       return " " + str;

@@ -30,7 +30,7 @@ namespace Game
 
     public void Initialize()
     {
-      if (Input2.IsCancelPressed() || Input2.IsConfirmPressed(frame.Contains(Input2.Mouse().Position())))
+      if (Input2.IsCancelPressed() || Input2.IsConfirmPressed(frame.Contains(Input2.Mouse.Position)))
         SetClosed(true);
     }
 

@@ -32,19 +32,19 @@ namespace Game
       this.onDrag = onDrag;
     }
 
-    public override void OnPress()
+    public override void Select()
     {
       onPress?.Invoke();
     }
 
     public void Initialize()
     {
-      if (Input2.Mouse().WasReleased(MouseButton.Left))
+      if (Input2.Mouse.IsReleased(MouseButton.Left))
       {
         SetClosed(true);
         return;
       }
-      int position = Math.Min(Math.Max(Input2.Mouse().Position().X - MenuManager.StartPosition.X - 1, 0), 100);
+      int position = Math.Min(Math.Max(Input2.Mouse.Position.X - MenuManager.StartPosition.X - 1, 0), 100);
       if ((int) GetValue() != position)
       {
         SetValue((Percentage) position);
@@ -57,7 +57,7 @@ namespace Game
       SetValue((Percentage) value);
     }
 
-    public override void Increase()
+    public override void Deselect()
     {
       SetValue((Percentage) ((int) GetValue() + 10));
       onDrag?.Invoke();
@@ -69,7 +69,7 @@ namespace Game
       onDrag?.Invoke();
     }
 
-    public override bool DrawItem(ref string text, int top, bool selected, SpriteBatch spriteBatch)
+    public override bool Render(ref string text, int top, bool selected, SpriteBatch spriteBatch)
     {
       bar.SetBorderColor(EpisodeTheme.Ingame & selected ? EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode) : EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.CurrentEpisode));
       bar.SetFillColor(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode));

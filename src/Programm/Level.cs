@@ -243,8 +243,8 @@ namespace App.Menus
 
             if(save != null)
             {
-                GetWorld().PlaceAt(save.PlayerPosition.X, save.PlayerPosition.Y);
-                GetWorld().SetHealth(save.Inventar);
+                GetWorld().PlaceAt(save.Location().X, save.Location().Y);
+                GetWorld().SetHealth(save.Progress());
                 currentRoomIndex = save.Target();
                 GetCurrentRoom().RemoveSavePoints();
             }
@@ -267,7 +267,7 @@ namespace App.Menus
         /// <summary>
         /// Level wird erstellt, sowie Spieler und Anzeige erzeugt
         /// </summary>
-        protected override void LoadLevel()
+        protected override void RunBackgroundLoop()
         {
             SetPlayer(new Game.Player());
             SetHud(new Game.HudOverlay(GetFloorIndex()));
@@ -282,15 +282,15 @@ namespace App.Menus
         /// <summary>
         /// Level wird Aktiviert, in diesem Fall bedeutet es kann gespielt werden
         /// </summary>
-        public override void Update13()
+        public override void Update()
         {
             if(!engine.IsActive)
             {
                 return;
             }
-            if (engine.MenuSystem.MenuOn())
+            if (engine.MenuSystem.GetInGame())
             {
-                engine.MenuSystem.Menu();
+                engine.MenuSystem.Update();
                 return;
             }
             GetHud().ReleasePrompts();
@@ -298,22 +298,22 @@ namespace App.Menus
             GetCurrentRoom().UpdateEntities(this);
             if (GetWorld().IsPushed())
             {
-                engine.MenuSystem.TriggerGameOver(save != null);
+                engine.MenuSystem.ShowGameOver(save != null);
             }
             else if (Game.Input2.IsCancelPressed())
             {
-                engine.MenuSystem.TriggerPause(false);
+                engine.MenuSystem.StartIngame(false);
             }
             else if (Game.Input2.IsHelpPressed())
             {
-                engine.MenuSystem.TriggerPause(true);
+                engine.MenuSystem.StartIngame(true);
             }
         }
 
         /// <summary>
         /// Bildschirm wird gezeichnet und der Plattform ist erstellt
         /// </summary>
-        public override void Draw9()
+        public override void Draw()
         {
             GraphicsDevice.SetRenderTarget(this);
             GraphicsDevice.Clear(Color.Black);

@@ -17,7 +17,7 @@ namespace Game
     /// </summary>
     static class GameSettings
     {
-        private static readonly string file = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\Settings";
+        private static readonly string file = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Settings");
         private static bool fullscreen = false;
         private static bool skipIntro = false;
         private static float scaleFactor = 1;

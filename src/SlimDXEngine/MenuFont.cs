@@ -23,7 +23,7 @@ namespace Game
 
         public static void LoadFonts()
         {
-            Input2.Icons.LoadResources();
+            Input2.Icons.Load();
 
             AddFont(TextRenderer.TextStyle.HUD, ContentLoader2.LoadContent<SpriteFont>("Fonts/HUD", true));
             SetDefaultColor(TextRenderer.TextStyle.HUD, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.EpisodeId.One));
@@ -184,7 +184,7 @@ namespace Game
         /// <summary>
         /// Less flexible - doesn't support [key] expansion
         /// </summary>
-        public static void DrawText(this SpriteBatch batch, TextRenderer.TextStyle opt, object str, Vector2 position, Alignment align = Alignment.TopLeft, Color? color = null, Color? shadowColor = null, int? shadow = null, Color? borderColor = null, bool? border = null, int arbitraryWidth = 0)
+        public static void DrawText(this SpriteBatch batch, TextRenderer.TextStyle opt, object str, Vector2 position, Alignment align, Color? color, Color? shadowColor, int? shadow, Color? borderColor, bool? border, int arbitraryWidth)
         {
             String s = str.ToString().Replace(buttonChar + "", "");
             if (opt != TextRenderer.TextStyle.MenuNormal && opt != TextRenderer.TextStyle.Intro)
@@ -334,11 +334,11 @@ namespace Game
             public MouseIconSegment(string name)
             {
                 this.name = name;
-                Width = Input2.Icons.GetFrameHeight();
+                Width = Input2.Icons.IconCount;
             }
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetFrame(Input2.Mouse.GetKeyMouse(name)), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetMouseIcon(Input2.Mouse.ParseButton(name)), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Width;
             }
         }
@@ -354,29 +354,29 @@ namespace Game
                 this.name = name;
                 this.fontName = fontName;
                 Width = (int)font[fontName].GetFont().MeasureString(name).X;
-                scale = (float)Width / Input2.Icons.GetFrameHeight();
+                scale = (float)Width / Input2.Icons.IconCount;
                 stringOffset = 0;
                 if (scale < 0.5f)
                 {
                     stringOffset = (Width % 2 == 0) ? 1 : 0;
-                    scale = 0.5f + (float)stringOffset / Input2.Icons.GetFrameHeight();
-                    stringOffset += (int)((Input2.Icons.GetFrameHeight() / 2f - Width) / 2);
+                    scale = 0.5f + (float)stringOffset / Input2.Icons.IconCount;
+                    stringOffset += (int)((Input2.Icons.IconCount / 2f - Width) / 2);
                 }
-                Width = (int)Math.Round(Input2.Icons.GetFrameHeight() * (scale + 1));
+                Width = (int)Math.Round(Input2.Icons.IconCount * (scale + 1));
             }
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
                 position.X -= 16;
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetKeyBegin(), new Vector2?(position + new Vector2(stringOffset - Input2.Icons.GetFrameHeight() / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
-                stringOffset += Input2.Icons.GetFrameHeight() / 2;
+                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.PointerIcon, new Vector2?(position + new Vector2(stringOffset - Input2.Icons.IconCount / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                stringOffset += Input2.Icons.IconCount / 2;
 
-                batch.Draw(Input2.Icons.GetKeyPattern(), position + new Vector2(stringOffset, 0), null, Color.White, 0, Vector2.Zero, new Vector2(scale, 1), SpriteEffects.None, 0);
+                batch.Draw(Input2.Icons.ClickIcon, position + new Vector2(stringOffset, 0), null, Color.White, 0, Vector2.Zero, new Vector2(scale, 1), SpriteEffects.None, 0);
                 batch.DrawString(font[fontName].GetFont(), name, position + new Vector2(stringOffset + this.stringOffset, -1), Color.Black, 0, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
-                stringOffset += (int)Math.Round(scale * Input2.Icons.GetFrameHeight());
+                stringOffset += (int)Math.Round(scale * Input2.Icons.IconCount);
 
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetKeyEnd(), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
-                stringOffset += Input2.Icons.GetFrameHeight() / 2;
+                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.ScrollIcon, new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                stringOffset += Input2.Icons.IconCount / 2;
             }
         }
 
@@ -385,12 +385,12 @@ namespace Game
             public ButtonIconSegment(string name)
             {
                 Enum.TryParse(name, out this.name);
-                Width = Input2.Icons.GetFrameHeight();
+                Width = Input2.Icons.IconCount;
             }
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetFrame(name), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetButtonIcon(name), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Width;
             }
         }

@@ -133,6 +133,34 @@ namespace Game
             return Mouse.GetState().Position != previous.Position;
         }
 
+        /// <summary>
+        /// Shows the pointer on the menus, hides it while the game is played.
+        /// </summary>
+        /// <param name="visible">True to show the pointer.</param>
+        public void SetVisible(bool visible)
+        {
+            IsCaptured = !visible;
+        }
+
+        /// <summary>
+        /// Forgets the observed state when a new screen opens.
+        /// </summary>
+        /// <param name="visible">True to show the pointer on the new screen.</param>
+        public void Reset(bool visible)
+        {
+            SetVisible(visible);
+            previous = Mouse.GetState();
+        }
+
+        /// <summary>
+        /// Gets a value that indicates whether the pointer is free to be moved.
+        /// </summary>
+        /// <returns>True if the pointer is not captured by the game.</returns>
+        public bool WasMoved()
+        {
+            return !IsCaptured;
+        }
+
         public void SetPosition(int x, int y)
         {
             if (Input2.Gamepad.AnyPressed)

@@ -46,7 +46,7 @@ namespace App.Menus
             }
         }
 
-        public override void Update4(DungeonScreen screen)
+        public override void Update(DungeonScreen screen)
         {            
             if (moving == 0 && Input2.WasPressed(PlayerAction.Action) && screen.GetWorld().GetAction() == Player.PlayerAction.Action && screen.GetWorld().IsIdle())
             {
@@ -98,7 +98,7 @@ namespace App.Menus
             }
         }
 
-        public override bool HandleCollision4(DungeonScreen screen, Rectangle playerHitbox)
+        public override bool HandleCollision(DungeonScreen screen, Rectangle playerHitbox)
         {
             if (base.HandleCollision(screen, playerHitbox))
             {

@@ -155,16 +155,16 @@ namespace App.Menus
                 if (this.canContinue)
                 {
                     if (
-                        Input2.IsCancelPressed ||
+                        Input2.IsCancelPressed() ||
                         Input2.WasPressed(PlayerAction.Shoot) ||
-                        Input2.Keyboard.IsPressed(Keys.Enter) ||
-                        Input2.Mouse.IsClicked(MouseButton.Left))
+                        Input2.Keyboard.WasKeyPressed(Keys.Enter) ||
+                        Input2.Mouse.IsPressed(MouseButton.Left))
                     {
                         this.FadeOut();
                     }
                     else if (this.intros[this.episode - 1].IsShuffled && this.current != this.intros[this.episode - 1].Codes.Count)
                     {
-                        if (Input2.WasPressed(PlayerAction.Step) || Input2.Mouse.IsClicked(MouseButton.Right))
+                        if (Input2.WasPressed(PlayerAction.Step) || Input2.Mouse.IsPressed(MouseButton.Right))
                         {
                             this.onlyHint = true;
                             this.FadeOut();

@@ -4,9 +4,9 @@ using Game;
 
 namespace App.Menus
 {
-    class MenuScreen : GameScreen
+    class MenuGameScreen : GameScreen
     {
-        public MenuScreen(MainGame game)
+        public MenuGameScreen(MainGame game)
             : base(game)
         {
             this.Name = "menu";
@@ -25,7 +25,7 @@ namespace App.Menus
             this.GraphicsDevice.Clear(Color.Black);
             this.spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp);
 
-            this.engine.MenuSystem.Draw(this.spriteBatch);
+            this.engine.MenuSystem.DrawMenu(this.spriteBatch);
 
             this.spriteBatch.End();
             this.GraphicsDevice.SetRenderTarget(null);

@@ -23,7 +23,7 @@ namespace Game
         public int FrameWidth { get { return frames[0].Width; } }
         public int FrameHeight { get { return frames[0].Height; } }
 
-        public int CurrentIndex { get { return (int)currentFrame; } }
+        public int CurrentIndex() { return (int)currentFrame; }
 
         public Texture2D GetFrame(int frame)
         {
@@ -36,7 +36,7 @@ namespace Game
             return frames[(int)currentFrame];
         }
 
-        public bool IsAtStart { get { return currentFrame == 0; } }
+        public bool IsAtStart() { return currentFrame == 0; }
 
         /// <summary>
         /// Create a new animated texture, reading every frame from the texture given.

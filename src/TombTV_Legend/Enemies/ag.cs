@@ -55,7 +55,7 @@ namespace App.Menus
             }
 
             //Solid blocks
-            if (state.GetCurrentRoom().ln(WorldHitbox))
+            if (state.GetCurrentRoom().CollidesWithWall(WorldHitbox()))
             {
                 position = prevPos;
                 direction = direction == Facing.Right ? Facing.Left : Facing.Right;

@@ -107,7 +107,7 @@ namespace App.Menus
                     }
                     
                     //Solid blocks
-                    if (state.GetCurrentRoom().ln(WorldHitbox))
+                    if (state.GetCurrentRoom().CollidesWithWall(WorldHitbox()))
                     {
                         position = prevPos;
                         this.state = EnemyState.Turn;

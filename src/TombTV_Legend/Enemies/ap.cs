@@ -84,14 +84,14 @@ namespace App.Menus
                         }
 
                         //Solid blocks
-                        if (state.GetCurrentRoom().ln(WorldHitbox))
+                        if (state.GetCurrentRoom().CollidesWithWall(WorldHitbox()))
                         {
                             position = prevPos;
                             direction = direction == Facing.Right ? Facing.Left : Facing.Right;
                             this.state = EnemyState.Walk;
                         }
                         //Not suitable blocks
-                        else if (!state.GetCurrentRoom().lo(TilePosition()))
+                        else if (!state.GetCurrentRoom().IsBlocked(TilePosition()))
                         {
                             position = prevPos;
                             direction = direction == Facing.Right ? Facing.Left : Facing.Right;

@@ -27,12 +27,9 @@ namespace Game
             }
         }
 
-        public Rectangle WorldHitbox
+        public Rectangle WorldHitbox()
         {
-            get
-            {
-                return new Rectangle(position.ToPoint() + hitbox.Location, hitbox.Size);
-            }
+            return new Rectangle(position.ToPoint() + hitbox.Location, hitbox.Size);
         }
 
         public Vector2 Centre
@@ -104,7 +101,7 @@ namespace Game
 
         public virtual bool HandleCollision(DungeonScreen state, Rectangle hitbox)
         {
-            return WorldHitbox.Intersects(hitbox);
+            return WorldHitbox().Intersects(hitbox);
         }
 
         public virtual void Draw(SpriteBatch spriteBatch)

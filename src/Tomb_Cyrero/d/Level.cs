@@ -515,7 +515,7 @@ namespace Game
             for (int step = 0; step < 16; step++) {
                 foreach (Entity entity in this.entities) {
                     Enemy enemy = entity as Enemy;
-                    if (enemy != null && bounds.Intersects(enemy.WorldHitbox()) && !enemy.IsDead()) {
+                    if (enemy != null && bounds.Intersects(enemy.WorldHitbox()) && !enemy.IsDead) {
                         enemy.TakeHit();
                         return;
                     }
@@ -538,7 +538,7 @@ namespace Game
         public void UpdateEntities(DungeonScreen screen) {
             for (int i = 0; i < this.entities.Count; i++) {
                 this.entities[i].Update(screen);
-                if (this.entities[i].IsCollected()) {
+                if (this.entities[i].IsCollected) {
                     this.entities.RemoveAt(i--);
                 }
             }

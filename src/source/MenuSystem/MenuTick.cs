@@ -10,16 +10,14 @@ public class IntervalTimer
 
     private int tick, interval;
 
-    public bool IsRunning
+    public bool IsRunning()
     {
-        get
-        {
-            return started;
-        }
-        private set
-        {
-            started = value;
-        }
+        return started;
+    }
+
+    private void SetRunning(bool value)
+    {
+        started = value;
     }
 
     public IntervalTimer(int interval, Action onTick = null)
@@ -35,18 +33,18 @@ public class IntervalTimer
 
     public void Start()
     {
-        this.IsRunning = true;
+        this.SetRunning(true);
     }
 
     public void Stop()
     {
-        this.IsRunning = false;
+        this.SetRunning(false);
         this.tick = 0;
     }
 
     public void Update()
     {
-        if (this.IsRunning)
+        if (this.IsRunning())
         {
             tick++;
             if (tick == this.interval)

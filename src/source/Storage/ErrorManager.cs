@@ -11,7 +11,7 @@ static class ErrorLog
 {
     private static readonly object logLock = new object();
 
-    private static readonly string ErrorFile = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + AppDomain.CurrentDomain.FriendlyName + ".error.log";
+    private static readonly string ErrorFile = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), AppDomain.CurrentDomain.FriendlyName + ".error.log");
 
     private static readonly string DateFormat = "yyyy-MM-dd HH:mm:ss";
 

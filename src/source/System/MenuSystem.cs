@@ -17,15 +17,15 @@ abstract class MenuScreen
     /// <summary>
     /// The MenuPage
     /// </summary>
-    public MenuPage CurrentScreen => menuState;
+    public MenuPage CurrentScreen() => menuState;
     /// <summary>
     /// The result after the user has selected an item, -1 Means it is in progress, or the user has not finished selecting.
     /// </summary>
-    public int SelectedIndex => result;
+    public int SelectedIndex() => result;
     /// <summary>
     /// Is the Current result -1
     /// </summary>
-    public bool HasNoSelection => SelectedIndex == -1;
+    public bool HasNoSelection() => SelectedIndex() == -1;
     /// <summary>
     /// return the item count
     /// </summary>

@@ -78,14 +78,14 @@ namespace App.Menus
                     }
 
                     //Solid blocks
-                    if (state.GetCurrentRoom().ln(WorldHitbox))
+                    if (state.GetCurrentRoom().CollidesWithWall(WorldHitbox()))
                     {
                         position = prevPos;
                         this.state = EnemyState.Turn;
                         timerTurn.Start();
                     }
                     //Not suitable blocks
-                    else if (!state.GetCurrentRoom().lo(TilePosition()))
+                    else if (!state.GetCurrentRoom().IsBlocked(TilePosition()))
                     {
                         position = prevPos;
                         this.state = EnemyState.Turn;

@@ -92,7 +92,7 @@ namespace Game {
 		}
 
 		public Rectangle GetFeetBounds() {
-			return new Rectangle((int)(position.X + Origin().X), (int)position.Y + hitbox.Y, 16, hitbox.Height / 2);
+			return new Rectangle((int)(position.X + Origin.X), (int)position.Y + hitbox.Y, 16, hitbox.Height / 2);
 		}
 
 		bool menuOnDelay = false;
@@ -196,9 +196,9 @@ namespace Game {
 		}
 
 		bool DoAction(DungeonScreen level) {
-			Pickup pickup = level.GetCurrentRoom().DoAction(level, WorldHitbox());
+			Pickup pickup = level.GetCurrentRoom().FindEntityAt(level, WorldHitbox());
 			if (pickup != null) {
-				level.GetHud().addBonus(pickup.ItemName());
+				level.GetHud().ShowMessage(pickup.ItemName);
 				pickup.Collect(level);
 				return true;
 			}
@@ -219,14 +219,14 @@ namespace Game {
 		}
 
 		void CheckFall(DungeonScreen level) {
-			if (!level.GetCurrentRoom().isFloor(TilePosition())) {
+			if (!level.GetCurrentRoom().IsBlocked(TilePosition())) {
 				ChangeState(fall);
 			}
 		}
 
 		bool AdjustPosition(DungeonScreen level, Vector2 oldPosition) {
-			if (level.GetCurrentRoom().isObstacle(WorldHitbox())) {
-				if (level.GetCurrentRoom().isFloor(WorldHitbox())) {
+			if (level.GetCurrentRoom().CollidesWithWall(WorldHitbox())) {
+				if (level.GetCurrentRoom().CollidesWithSolid(WorldHitbox())) {
 					position.X += 32;
 					ResetPosition();
 				} else {
@@ -265,7 +265,7 @@ namespace Game {
 			state?.Update(this, level);
 
 			if ((int)Health > 0) {
-				level.GetCurrentRoom().isObstacle(level, WorldHitbox());
+				level.GetCurrentRoom().CollidesWithEntity(level, WorldHitbox());
 			}
 			
 			timerInvincible.Update();
@@ -278,9 +278,9 @@ namespace Game {
 				level.MoveUp();
 			} else if (position.Y > 488) {
 				level.MoveDown();
-			} else if (position.X <= 64 - Origin().X) {
+			} else if (position.X <= 64 - Origin.X) {
 				level.MoveLeft();
-			} else if (position.X >= 640 - Origin().X) {
+			} else if (position.X >= 640 - Origin.X) {
 				level.MoveRight();
 			}
 		}
@@ -346,19 +346,19 @@ namespace Game {
 							player.ChangeState(player.run);
 						}
 					} else {
-						if (!player.Crouch && Input2.IsHeld(Game.PlayerAction.Down) && level.GetCurrentRoom().isShimmy(player)) {
+						if (!player.Crouch && Input2.IsHeld(Game.PlayerAction.Down) && level.GetCurrentRoom().HasGroundAhead(player)) {
 							(player.climb as ClimbState).SetClimbingDown();
 							player.ChangeState(player.climb);
 							return;
-						} else if ((!player.Crouch && Input2.IsHeld(Game.PlayerAction.Down)) || (player.Crouch && Input2.IsHeld(Game.PlayerAction.Up) && level.GetCurrentRoom().isXObstacle(player.TilePosition()))) {
+						} else if ((!player.Crouch && Input2.IsHeld(Game.PlayerAction.Down)) || (player.Crouch && Input2.IsHeld(Game.PlayerAction.Up) && level.GetCurrentRoom().IsNotHalfWall(player.TilePosition()))) {
 							player.ChangeState(player.crouch);
 						} else if (Input2.WasPressed(Game.PlayerAction.Shoot)) {
 							player.ChangeState(player.shoot);
 						} else if (!player.Crouch) {
-							if (Input2.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().isLeftShimmy(player.TilePosition())) {
+							if (Input2.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().IsGap(player.TilePosition())) {
 								player.ChangeState(player.shimmy);
-							} else if (Input2.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().isUpObstacle(player.TilePosition())) {
-								if (level.GetCurrentRoom().isObstacle(player)) {
+							} else if (Input2.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().HasOpenAbove(player.TilePosition())) {
+								if (level.GetCurrentRoom().CanStepUp(player)) {
 									(player.climb as ClimbState).SetClimbingUp();
 									player.ChangeState(player.climb);
 								} else {
@@ -473,7 +473,7 @@ namespace Game {
 
 					if (player.animation.CurrentIndex() == 6) {
 						try {
-							if (!level.GetCurrentRoom().isFloor(player.TilePosition() + new Point(0, 1))) {
+							if (!level.GetCurrentRoom().IsBlocked(player.TilePosition() + new Point(0, 1))) {
 								fall = 128;
 								return;
 							}
@@ -597,7 +597,7 @@ namespace Game {
 					player.animation.Advance();
 
 					if (player.animation.IsAtStart()) {
-						player.texture = player.animation.GetFrame(player.animation.FrameCount() - 1);
+						player.texture = player.animation.GetFrame(player.animation.FrameCount - 1);
 					}
 				}
 			}
@@ -635,7 +635,7 @@ namespace Game {
 				}
 
 				if (player.position.Y % 128 == 0) {
-					if (level.GetCurrentRoom().isFloor(player.TilePosition())) {
+					if (level.GetCurrentRoom().IsBlocked(player.TilePosition())) {
 						player.animation.Advance();
 
 						if (player.animation.IsAtStart()) {
@@ -873,14 +873,14 @@ namespace Game {
 					player.ChangeState(player.idle);
 				} else if (Input2.IsHeld(Game.PlayerAction.Left)) {
 					player.position.X -= speed;
-					if (level.GetCurrentRoom().isLeftShimmy(player.TilePosition())) {
+					if (level.GetCurrentRoom().IsGap(player.TilePosition())) {
 						player.animation = player.animShimmyLeft;
 					} else {
 						player.position = oldPosition;
 					}
 				} else if (Input2.IsHeld(Game.PlayerAction.Right)) {
 					player.position.X += speed;
-					if (level.GetCurrentRoom().isLeftShimmy(player.TilePosition())) {
+					if (level.GetCurrentRoom().IsGap(player.TilePosition())) {
 						player.animation = player.animShimmyRight;
 					} else {
 						player.position = oldPosition;
@@ -921,7 +921,7 @@ namespace Game {
 				if (frame == 1) {
 					Fire01(player);
 				} else if (frame == 2) {
-					level.GetCurrentRoom().DoShoot(player);
+					level.GetCurrentRoom().PushEntitiesAside(player);
 				} else if (frame == 3) {
 					Fire00(player);
 				} else if (frame == 6) {
@@ -964,7 +964,7 @@ namespace Game {
 								player.position.X += (3 + 3 + 2 + 6) * direction;
 							}
 
-							if (!level.GetCurrentRoom().isFloor(player.TilePosition())) {
+							if (!level.GetCurrentRoom().IsBlocked(player.TilePosition())) {
 								player.position = oldPosition;
 								player.ChangeState(player.idle);
 							} else {

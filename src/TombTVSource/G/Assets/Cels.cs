@@ -618,14 +618,14 @@ namespace Game
             onPress = action;
         }
 
-        public bool HasAction()
+        public bool HasAction
         {
-            return onPress != null;
+            get { return onPress != null; }
         }
 
-        public MenuOption Alignment()
+        public MenuOption Alignment
         {
-            return alignment;
+            get { return alignment; }
         }
         private void SetAlignment(MenuOption value)
         {
@@ -637,9 +637,9 @@ namespace Game
             SetSelected(!inverted);
         }
 
-        public bool Selected()
+        public bool Selected
         {
-            return selected;
+            get { return selected; }
         }
         private void SetSelected(bool value)
         {
@@ -677,7 +677,7 @@ namespace Game
             {
                 SpriteBatchExtensions.DrawTexture(spriteBatch, cursor, new Vector2(MenuManager.StartPosition.X - cursor.Width - 11, y + TextRenderer2.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected)) / 2 - cursor.Height / 2));
             }
-            if (!HasAction())
+            if (!HasAction)
             {
                 TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
             }
@@ -778,14 +778,14 @@ namespace Game
             return true;
         }
 
-        public int SelectedIndex()
+        public int SelectedIndex
         {
-            return itemNum;
+            get { return itemNum; }
         }
 
-        public string SelectedItem()
+        public string SelectedItem
         {
-            return items[itemNum];
+            get { return items[itemNum]; }
         }
 
         public void SelectItem(string item)

@@ -80,12 +80,12 @@ namespace Game
 
             if (lara.GetAction() == Player.PlayerAction.Action)
             {
-                spriteBatch.DrawTexture(pressAction.GetCurrentFrame(), lara.Centre() + new Vector2(promptOffsetX, promptOffsetY));
+                spriteBatch.DrawTexture(pressAction.GetCurrentFrame(), lara.Centre + new Vector2(promptOffsetX, promptOffsetY));
             }
 
             if (lara.GetAction() == Player.PlayerAction.Down)
             {
-                spriteBatch.DrawTexture(pressDown.GetCurrentFrame(), lara.Centre() + new Vector2(promptOffsetX, promptOffsetY));
+                spriteBatch.DrawTexture(pressDown.GetCurrentFrame(), lara.Centre + new Vector2(promptOffsetX, promptOffsetY));
             }
         }
     }

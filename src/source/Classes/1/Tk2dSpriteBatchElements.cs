@@ -21,7 +21,7 @@ namespace Game
         /// <param name="layerDepth">The layer depth.</param>
         public static void DrawTexture(this SpriteBatch spriteBatch, Texture2D texture2D, Vector2? position = null, SpriteEffects effect = SpriteEffects.None, Placement? items = null, Color? color = null, float scale = 1f, float layerDepth = 0f)
         {
-            spriteBatch.Draw(texture2D, position ?? Vector2.Zero, null, color ?? Color.White, items?.GetTransform().Radians() ?? 0f, items?.GetOffset() ?? Vector2.Zero, scale, effect, layerDepth);
+            spriteBatch.Draw(texture2D, position ?? Vector2.Zero, null, color ?? Color.White, items?.GetTransform().Radians ?? 0f, items?.GetOffset() ?? Vector2.Zero, scale, effect, layerDepth);
         }
 
         public static void DrawTextureRegion(this SpriteBatch spriteBatch, Texture2D texture2D, Rectangle rectangle, Vector2? position = null, Color? color = null)

@@ -114,7 +114,7 @@ namespace Game
 
         private void Fade(GameScreen newScreen, bool silenceMusic = false)
         {
-            Input2.Mouse().Reset(silenceMusic);
+            Input2.Mouse.Reset(silenceMusic);
             blackScreen.Reset();
             UnloadContent();
 
@@ -140,7 +140,7 @@ namespace Game
 
         public void ShowMainMenu()
         {
-            Fade(new MenuScreen(this), true);
+            Fade(new MenuGameScreen(this), true);
         }
 
         public void RestartLevel()
@@ -175,7 +175,7 @@ namespace Game
 
             blackScreen.Darken();
 
-            if (screen.IsActive() || isLoading)
+            if (screen.IsActive || isLoading)
             {
                 loadingScreen.Update();
             }
@@ -190,14 +190,14 @@ namespace Game
 
             Input2.Update();
 
-            base.IsMouseVisible = !Input2.Gamepad().IsActive() && Input2.Mouse().WasMoved();
+            base.IsMouseVisible = !Input2.Gamepad.AnyPressed && Input2.Mouse.WasMoved();
         }
 
         protected override void Draw(GameTime gameTime)
         {
             Vector2 position = GameSettings.IsFullscreen() ? new Vector2(DisplayWindow.SystemResolution.Width / 2 - GameSettings.ScaleToPixels(DisplayWindow.Width) / 2, DisplayWindow.SystemResolution.Height / 2 - GameSettings.ScaleToPixels(DisplayWindow.Height) / 2) : Vector2.Zero;
 
-            if (screen.IsActive() || isLoading)
+            if (screen.IsActive || isLoading)
             {
                 if (blackScreen.IsFading())
                 {
