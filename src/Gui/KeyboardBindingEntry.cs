@@ -31,7 +31,7 @@ namespace App.Menus
       }
       else
       {
-        if (Game.Input2.Keyboard.AnyKeyPressed())
+        if (Game.Input2.Keyboard.AnyKeyDown())
         {
           Keys[] keys = Game.Input2.Keyboard.GetPressedKeys2();
           var key = keys[0];

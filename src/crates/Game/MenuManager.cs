@@ -212,7 +212,7 @@ namespace Game
           current.SelectNext();
         if (Input2.IsUpPressed())
           current.SelectPrevious();
-        if (current.HasNoSelection() && (Input2.Keyboard.AnyKeyPressed() || Input2.Gamepad.AnyButtonPressed()))
+        if (current.HasNoSelection() && (Input2.Keyboard.AnyKeyDown() || Input2.Gamepad.AnyButtonPressed()))
           current.SelectIndex(0);
         if (Input2.Mouse.HasMoved())
         {

@@ -105,7 +105,7 @@ abstract class MenuScreen
     {
         if (result != -1)
         {
-            if (items[result].HasAction && items[result].Alignment == action)
+            if (ItemAt(result).HasAction && ItemAt(result).Alignment == action)
             {
                 return true;
             }
@@ -123,7 +123,7 @@ abstract class MenuScreen
         {
             return MenuOption.None;
         }
-        return this.items[result].Alignment;
+        return ItemAt(result).Alignment;
     }
 
     /// <summary>
@@ -261,16 +261,33 @@ abstract class MenuScreen
     public void SelectAction(MenuOption action)
     {
         result = -1;
-        for (int i = 0; i < items.Count; i++)
+        for (int i = 0; ItemAt(i) != null; i++)
         {
-            if (items[i].Alignment == action)
+            if (ItemAt(i).Alignment == action)
             {
-                if (items[i].HasAction)
+                if (ItemAt(i).HasAction)
                 {
                     result = i;
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The shown item at the index that result counts, hidden items left out
+    /// </summary>
+    /// <param name="index">Index among the shown items</param>
+    /// <returns>The item, null past the last one</returns>
+    private MenuItem ItemAt(int index)
+    {
+        foreach (MenuItem item in items)
+        {
+            if (!item.Selected && index-- == 0)
+            {
+                return item;
+            }
+        }
+        return null;
     }
 
     public void SelectItemAtMouse()
@@ -299,7 +316,7 @@ abstract class MenuScreen
         SelectAction(MenuOption.Back);
         if (result != -1)
         {
-            items[result].Select();
+            ItemAt(result).Select();
         }
     }
 
@@ -329,7 +346,7 @@ abstract class MenuScreen
     {
         if (result != -1)
         {
-            items[result].Alternate();
+            ItemAt(result).Alternate();
         }
     }
 
@@ -340,7 +357,7 @@ abstract class MenuScreen
     {
         if (result != -1)
         {
-            items[result].Deselect();
+            ItemAt(result).Deselect();
         }
     }
 

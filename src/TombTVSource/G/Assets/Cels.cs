@@ -721,7 +721,7 @@ namespace Game
 
         public override void Select()
         {
-            Toggle();
+            base.Select();
         }
 
         public override void Alternate()
@@ -764,7 +764,7 @@ namespace Game
 
         public override void Select()
         {
-            Advance();
+            base.Select();
         }
 
         public override void Alternate()

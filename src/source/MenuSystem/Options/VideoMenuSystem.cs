@@ -17,8 +17,8 @@ class DisplayOptionsMenu : MenuScreen
 
     public override void OnOpen()
     {
-        ShowRootScreen();
         SetItemState(MenuOption.Style, !EpisodeTheme.Ingame);
+        ShowRootScreen();
     }
 
     public void ToggleFullscreen()
