@@ -317,10 +317,10 @@ namespace App.Menus
         {
             GraphicsDevice.SetRenderTarget(this);
             GraphicsDevice.Clear(Color.Black);
-            spriteBatch.Begin(SpriteSortMode.FrontToBack, null, SamplerState.PointClamp, null, null);
+            spriteBatch.Begin(SpriteSortMode.Deferred, null, SamplerState.PointClamp, null, null);
             GetCurrentRoom().DrawLevel(spriteBatch, GetWorld());
             GetHud().DrawOverlay(spriteBatch, GetWorld());
-            engine.MenuSystem.DrawMenu(spriteBatch);
+            engine.MenuSystem.DrawIngame(spriteBatch);
             spriteBatch.End();
             GraphicsDevice.SetRenderTarget(null);
         }
