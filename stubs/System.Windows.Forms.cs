@@ -13,17 +13,11 @@ namespace System.Windows.Forms
         Error
     }
 
-    public enum DialogResult
-    {
-        OK
-    }
-
     public static class MessageBox
     {
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
+        public static void Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
             Console.Error.WriteLine(caption + ": " + text);
-            return DialogResult.OK;
         }
     }
 

@@ -103,6 +103,12 @@ public class MenuTests
             Assert.False(GameSettings.IsFullscreen());
             Assert.False(Page.FindItem<ToggleMenuItem>(MenuOption.Fullscreen).IsOn());
             Assert.Contains("fullscreen=\"false\"", File.ReadAllText(SettingsFile));
+            Down(Keys.LeftAlt, Keys.Enter);
+            Frames();
+            Down();
+            Frames();
+            Assert.True(GameSettings.IsFullscreen());
+            Press(Keys.F11);
         });
     }
 
