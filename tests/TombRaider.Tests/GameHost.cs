@@ -26,6 +26,7 @@ static class GameHost
     static List<Keys> keys => (List<Keys>)typeof(Keyboard).GetField("_keys", Any).GetValue(null);
     static MainGame game;
     static object platform;
+    static MethodInfo sdlRunLoop;
     static readonly string rooms4 = Path.Combine("Content", "Rooms4.dat");
     static byte[] shippedRooms4;
 
@@ -73,6 +74,7 @@ static class GameHost
         started.RunOneFrame();
         started.IsFixedTimeStep = false;
         platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", Any).GetValue(started);
+        sdlRunLoop = platform.GetType().GetMethod("SdlRunLoop", Any);
         platform.GetType().GetProperty("IsActive", Any).SetValue(platform, true);
         return started;
     }
@@ -83,7 +85,7 @@ static class GameHost
     {
         for (int i = 0; i < count; i++)
         {
-            platform.GetType().GetMethod("SdlRunLoop", Any).Invoke(platform, null);
+            sdlRunLoop.Invoke(platform, null);
             game.Tick();
             threadingRun.Invoke(null, null);
         }
