@@ -88,7 +88,7 @@ namespace Game
         public bool IsPressed(MouseButton button)
         {
             if (button == MouseButton.WheelUp || button == MouseButton.WheelDown)
-                button = MouseButton.Middle; // Might cause regular triggers from mouse wheel to absorb middle mouse button triggers.. I hope they're rare
+                return IsDown(button); // The wheel is never held: a turn since the last update is a click
             return !IsDown(previous, button) && IsDown(button);
         }
 
