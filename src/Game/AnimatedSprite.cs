@@ -56,7 +56,7 @@ namespace Game
             if (FrameCount == 1 && !flipped)
             {
                 frames = new Texture2D[1];
-                frames[0] = ContentLoader2.LoadContent<Texture2D>(texturepath, false);
+                frames[0] = ContentLoader.LoadContent<Texture2D>(texturepath, false);
             }
             else
             {
@@ -70,7 +70,7 @@ namespace Game
                 }
                 if (frames == null)
                 {
-                    Texture2D sourceTexture = ContentLoader2.LoadContent<Texture2D>(texturepath, false);
+                    Texture2D sourceTexture = ContentLoader.LoadContent<Texture2D>(texturepath, false);
                     int frameWidth = sourceTexture.Width / columns;
                     int frameHeight = sourceTexture.Height / rows;
 

@@ -64,7 +64,7 @@ namespace Game
 
         protected void LoadTexture(string textureName)
         {
-            texture = ContentLoader2.LoadContent<Texture2D>("Textures/" + textureName, false);
+            texture = ContentLoader.LoadContent<Texture2D>("Textures/" + textureName, false);
             CenterOrigin();
         }
 

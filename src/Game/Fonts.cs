@@ -8,7 +8,7 @@ using System.Runtime.CompilerServices;
 
 namespace Game
 {
-    public static class TextRenderer2
+    public static class Fonts
     {
         private static Dictionary<TextRenderer.TextStyle, TextRenderer> font;
 
@@ -23,58 +23,58 @@ namespace Game
 
         public static void LoadFonts()
         {
-            Input2.Icons.Load();
+            Input.Icons.Load();
 
-            AddFont(TextRenderer.TextStyle.HUD, ContentLoader2.LoadContent<SpriteFont>("Fonts/HUD", true));
+            AddFont(TextRenderer.TextStyle.HUD, ContentLoader.LoadContent<SpriteFont>("Fonts/HUD", true));
             SetDefaultColor(TextRenderer.TextStyle.HUD, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.EpisodeId.One));
 
-            AddFont(TextRenderer.TextStyle.MenuIngameSelected1, ContentLoader2.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
+            AddFont(TextRenderer.TextStyle.MenuIngameSelected1, ContentLoader.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuIngameSelected1, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.One));
-            AddFont(TextRenderer.TextStyle.MenuIngame1, ContentLoader2.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
+            AddFont(TextRenderer.TextStyle.MenuIngame1, ContentLoader.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuIngame1, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.One));
 
-            AddFont(TextRenderer.TextStyle.MenuIngameSelected2, ContentLoader2.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
+            AddFont(TextRenderer.TextStyle.MenuIngameSelected2, ContentLoader.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuIngameSelected2, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.Two));
-            AddFont(TextRenderer.TextStyle.MenuIngame2, ContentLoader2.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
+            AddFont(TextRenderer.TextStyle.MenuIngame2, ContentLoader.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuIngame2, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.Two));
 
-            AddFont(TextRenderer.TextStyle.MenuIngameSelected3, ContentLoader2.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
+            AddFont(TextRenderer.TextStyle.MenuIngameSelected3, ContentLoader.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuIngameSelected3, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.Three));
-            AddFont(TextRenderer.TextStyle.MenuIngame3, ContentLoader2.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
+            AddFont(TextRenderer.TextStyle.MenuIngame3, ContentLoader.LoadContent<SpriteFont>("Fonts/MenuIngame", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuIngame3, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.Three));
 
-            AddFont(TextRenderer.TextStyle.MenuNormal, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.MenuNormal, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuNormal, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.EpisodeId.One));
 
-            AddFont(TextRenderer.TextStyle.MenuSelected1, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.MenuSelected1, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuSelected1, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.One));
-            AddFont(TextRenderer.TextStyle.Menu1, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.Menu1, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.Menu1, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.One));
 
-            AddFont(TextRenderer.TextStyle.MenuSelected2, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.MenuSelected2, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuSelected2, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.Two));
-            AddFont(TextRenderer.TextStyle.Menu2, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.Menu2, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.Menu2, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.Two));
 
-            AddFont(TextRenderer.TextStyle.MenuSelected3, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.MenuSelected3, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuSelected3, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.Three));
-            AddFont(TextRenderer.TextStyle.Menu3, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.Menu3, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.Menu3, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.Three));
 
-            AddFont(TextRenderer.TextStyle.MenuSelected4, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.MenuSelected4, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.MenuSelected4, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.EpisodeId.Four));
             SetShadowOffset(TextRenderer.TextStyle.MenuSelected4, 2);
-            AddFont(TextRenderer.TextStyle.Menu4, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.Menu4, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.Menu4, EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.Four));
             SetShadowOffset(TextRenderer.TextStyle.Menu4, 2);
 
-            AddFont(TextRenderer.TextStyle.Intro, ContentLoader2.LoadContent<SpriteFont>("Fonts/Menu", true));
+            AddFont(TextRenderer.TextStyle.Intro, ContentLoader.LoadContent<SpriteFont>("Fonts/Menu", true));
             SetDefaultColor(TextRenderer.TextStyle.Intro, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.EpisodeId.One));
         }
 
         private static void AddFont(TextRenderer.TextStyle opt, SpriteFont font)
         {
-            TextRenderer2.font[opt] = new TextRenderer(font);
+            Fonts.font[opt] = new TextRenderer(font);
         }
 
         public static int MeasureWidth(TextRenderer.TextStyle opt, string s)
@@ -334,11 +334,11 @@ namespace Game
             public MouseIconSegment(string name)
             {
                 this.name = name;
-                Width = Input2.Icons.IconCount;
+                Width = Input.Icons.IconCount;
             }
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetMouseIcon(Input2.Mouse.ParseButton(name)), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.GetMouseIcon(Input.Mouse.ParseButton(name)), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Width;
             }
         }
@@ -354,29 +354,29 @@ namespace Game
                 this.name = name;
                 this.fontName = fontName;
                 Width = (int)font[fontName].GetFont().MeasureString(name).X;
-                scale = (float)Width / Input2.Icons.IconCount;
+                scale = (float)Width / Input.Icons.IconCount;
                 stringOffset = 0;
                 if (scale < 0.5f)
                 {
                     stringOffset = (Width % 2 == 0) ? 1 : 0;
-                    scale = 0.5f + (float)stringOffset / Input2.Icons.IconCount;
-                    stringOffset += (int)((Input2.Icons.IconCount / 2f - Width) / 2);
+                    scale = 0.5f + (float)stringOffset / Input.Icons.IconCount;
+                    stringOffset += (int)((Input.Icons.IconCount / 2f - Width) / 2);
                 }
-                Width = (int)Math.Round(Input2.Icons.IconCount * (scale + 1));
+                Width = (int)Math.Round(Input.Icons.IconCount * (scale + 1));
             }
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
                 position.X -= 16;
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.PointerIcon, new Vector2?(position + new Vector2(stringOffset - Input2.Icons.IconCount / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
-                stringOffset += Input2.Icons.IconCount / 2;
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.PointerIcon, new Vector2?(position + new Vector2(stringOffset - Input.Icons.IconCount / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                stringOffset += Input.Icons.IconCount / 2;
 
-                batch.Draw(Input2.Icons.ClickIcon, position + new Vector2(stringOffset, 0), null, Color.White, 0, Vector2.Zero, new Vector2(scale, 1), SpriteEffects.None, 0);
+                batch.Draw(Input.Icons.ClickIcon, position + new Vector2(stringOffset, 0), null, Color.White, 0, Vector2.Zero, new Vector2(scale, 1), SpriteEffects.None, 0);
                 batch.DrawString(font[fontName].GetFont(), name, position + new Vector2(stringOffset + this.stringOffset, -1), Color.Black, 0, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
-                stringOffset += (int)Math.Round(scale * Input2.Icons.IconCount);
+                stringOffset += (int)Math.Round(scale * Input.Icons.IconCount);
 
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.ScrollIcon, new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
-                stringOffset += Input2.Icons.IconCount / 2;
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.ScrollIcon, new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                stringOffset += Input.Icons.IconCount / 2;
             }
         }
 
@@ -385,12 +385,12 @@ namespace Game
             public ButtonIconSegment(string name)
             {
                 Enum.TryParse(name, out this.name);
-                Width = Input2.Icons.IconCount;
+                Width = Input.Icons.IconCount;
             }
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
-                SpriteBatchExtensions.DrawTexture(batch, Input2.Icons.GetButtonIcon(name), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.GetButtonIcon(name), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Width;
             }
         }

@@ -6,7 +6,7 @@ namespace Game
     {
         public GamepadControlsMenu(MainGame engine) : base(engine)
         {
-            AddItem(new OptionMenuItem(MenuOption.BtnMove, "Move", new string[] { Input2.Gamepad.ButtonLabel(GamepadButton.LS), Input2.Gamepad.ButtonLabel(GamepadButton.RS), Input2.Gamepad.ButtonLabel(GamepadButton.DPad) }, () => ControlStick()));
+            AddItem(new OptionMenuItem(MenuOption.BtnMove, "Move", new string[] { Input.Gamepad.ButtonLabel(GamepadButton.LS), Input.Gamepad.ButtonLabel(GamepadButton.RS), Input.Gamepad.ButtonLabel(GamepadButton.DPad) }, () => ControlStick()));
             AddItem(new GamepadBindingEntry(MenuOption.BtnAction, "Action", () => GetInput(MenuOption.BtnAction)));
             AddItem(new GamepadBindingEntry(MenuOption.BtnStep, "Step", () => GetInput(MenuOption.BtnStep)));
             AddItem(new GamepadBindingEntry(MenuOption.BtnJump, "Jump", () => GetInput(MenuOption.BtnJump)));
@@ -23,10 +23,10 @@ namespace Game
 
         private GamepadButton UpdateCstl()
         {
-            if (FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectedItem == Input2.Gamepad.ButtonLabel(GamepadButton.RS))
+            if (FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectedItem == Input.Gamepad.ButtonLabel(GamepadButton.RS))
                 return GamepadButton.RS;
 
-            if (FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectedItem == Input2.Gamepad.ButtonLabel(GamepadButton.DPad))
+            if (FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectedItem == Input.Gamepad.ButtonLabel(GamepadButton.DPad))
                 return GamepadButton.DPad;
 
             return GamepadButton.LS;

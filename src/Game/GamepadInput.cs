@@ -309,11 +309,11 @@ namespace Game
         public string ButtonLabel(GamepadButton button)
         {
             if (button == GamepadButton.LS)
-                return TextRenderer2.buttonChar.ToString() + GamepadButton.LS.ToString();
+                return Fonts.buttonChar.ToString() + GamepadButton.LS.ToString();
             else if (button == GamepadButton.RS)
-                return TextRenderer2.buttonChar.ToString() + GamepadButton.RS.ToString();
+                return Fonts.buttonChar.ToString() + GamepadButton.RS.ToString();
             else if (button == GamepadButton.DPad)
-                return TextRenderer2.buttonChar.ToString() + GamepadButton.DPad.ToString();
+                return Fonts.buttonChar.ToString() + GamepadButton.DPad.ToString();
             else
                 return button.ToString();
         }

@@ -26,7 +26,7 @@ namespace Game
 
         public HudOverlay(int currentLevel)
         {
-            background = ContentLoader2.LoadContent<Texture2D>($"Textures/HUD/Background{(currentLevel == 4 ? 1 : currentLevel)}", false);
+            background = ContentLoader.LoadContent<Texture2D>($"Textures/HUD/Background{(currentLevel == 4 ? 1 : currentLevel)}", false);
             
             pressAction = new AnimatedSprite("Textures/HUD/PressAction", 2, 1, 0.2f, false);
             pressDown = new AnimatedSprite("Textures/HUD/PressDown", 2, 1, 0.2f, false);
@@ -56,7 +56,7 @@ namespace Game
 
         private void DrawHealth(SpriteBatch spriteBatch, Percentage health, bool yellowHealth)
         {
-            TextRenderer2.DrawText(spriteBatch, TextRenderer.TextStyle.HUD, "HEALTH", new Vector2(66, 439), Alignment.TopLeft);
+            Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.HUD, "HEALTH", new Vector2(66, 439), Alignment.TopLeft);
 
             spriteBatch.DrawFilledRectangle(new Rectangle(120, 443, 206, 14), yellowHealth ? Color.White : EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.EpisodeId.One));
 
@@ -75,7 +75,7 @@ namespace Game
             }
             else
             {
-                TextRenderer2.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message.ToUpper(), new Vector2(DisplayWindow.Center, 439), Alignment.TopCenter, Color.White);
+                Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message.ToUpper(), new Vector2(DisplayWindow.Center, 439), Alignment.TopCenter, Color.White);
             }
 
             if (lara.GetAction() == Player.PlayerAction.Action)

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace Game
 {
-    static class Input2
+    static class Input
     {
         static InputIcons icons;
         static KeyboardInput keyboard;
@@ -172,9 +172,9 @@ namespace Game
         public static string GetBindingName(PlayerAction control)
         {
             if (Gamepad.AnyPressed)
-                return TextRenderer2.buttonChar.ToString() + GameSettings.gamepad[control].ToString();
+                return Fonts.buttonChar.ToString() + GameSettings.gamepad[control].ToString();
             else
-                return TextRenderer2.keyOpenChar.ToString() + Keyboard.KeyToText(GameSettings.keyboard[control]) + TextRenderer2.keyCloseChar.ToString();
+                return Fonts.keyOpenChar.ToString() + Keyboard.KeyToText(GameSettings.keyboard[control]) + Fonts.keyCloseChar.ToString();
         }
 
         /// <summary>

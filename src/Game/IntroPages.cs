@@ -19,7 +19,7 @@ namespace Game
             IsShuffled = isShuffled;
         }
 
-        public void Add2(int code, Alignment item, string label)
+        public void AddPage(int code, Alignment item, string label)
         {
             Codes.Add(code);
             Items.Add(item);

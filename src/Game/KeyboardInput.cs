@@ -16,8 +16,8 @@ namespace Game
         public void Update()
         {
             // Switch away from the gamepad once any key is held
-            if (Input2.Gamepad.AnyPressed && AnyKeyDown())
-                Input2.Gamepad.AnyPressed = false;
+            if (Input.Gamepad.AnyPressed && AnyKeyDown())
+                Input.Gamepad.AnyPressed = false;
 
             // Update the previous observed state
             previous = Keyboard.GetState();            
@@ -113,7 +113,7 @@ namespace Game
         /// Gets the keyboard keys that are currently being held.
         /// </summary>
         /// <returns>All keyboard keys that are currently being held.</returns>
-        public Keys[] GetPressedKeys2()
+        public Keys[] GetPressedKeys()
         {
             return Keyboard.GetState().GetPressedKeys();            
         }

@@ -53,10 +53,10 @@ namespace Game
                 base.TargetElapsedTime = TimeSpan.FromSeconds(1.0d / Program.FPS);
             }
 
-            ContentLoader2.Initialize(this);
+            ContentLoader.Initialize(this);
 
-            Input2.Initialize();
-            TextRenderer2.ResetFonts();
+            Input.Initialize();
+            Fonts.ResetFonts();
             MenuSystem = new MenuManager(this);
         }
 
@@ -91,7 +91,7 @@ namespace Game
             blackScreen = new ScreenFader();
             loadingScreen = new LoadingScreen(this);
             loadingScreen.Initialize();
-            TextRenderer2.LoadFonts();
+            Fonts.LoadFonts();
             backgroundThread = new Thread(LoadRest) { IsBackground = true };
             isLoading = true;
             backgroundThread.Start();
@@ -108,13 +108,13 @@ namespace Game
         {
             if (screen != null)
             {
-                ContentLoader2.UnloadContent(false);
+                ContentLoader.UnloadContent(false);
             }
         }
 
         private void Fade(GameScreen newScreen, bool silenceMusic = false)
         {
-            Input2.Mouse.Reset(silenceMusic);
+            Input.Mouse.Reset(silenceMusic);
             blackScreen.Reset();
             UnloadContent();
 
@@ -182,15 +182,15 @@ namespace Game
             else
             {
                 screen.Update();
-                if (Input2.IsFullscreenPressed())
+                if (Input.IsFullscreenPressed())
                 {
                     MenuSystem.RefreshVideo();
                 }
             }
 
-            Input2.Update();
+            Input.Update();
 
-            base.IsMouseVisible = !Input2.Gamepad.AnyPressed && Input2.Mouse.WasMoved();
+            base.IsMouseVisible = !Input.Gamepad.AnyPressed && Input.Mouse.WasMoved();
         }
 
         protected override void Draw(GameTime gameTime)

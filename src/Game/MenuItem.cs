@@ -79,13 +79,13 @@ namespace Game
             Render(ref text, y, isSelected, spriteBatch);
             if (cursor != null && isSelected)
             {
-                SpriteBatchExtensions.DrawTexture(spriteBatch, cursor, new Vector2(MenuManager.StartPosition.X - cursor.Width - 11, y + TextRenderer2.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected)) / 2 - cursor.Height / 2));
+                SpriteBatchExtensions.DrawTexture(spriteBatch, cursor, new Vector2(MenuManager.StartPosition.X - cursor.Width - 11, y + Fonts.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected)) / 2 - cursor.Height / 2));
             }
             if (!HasAction)
             {
-                TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
+                Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
             }
-            TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, null, null, null, null, null, 0);
+            Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, null, null, null, null, null, 0);
         }
 
         protected Action onPress;
@@ -106,7 +106,7 @@ namespace Game
 
         public override bool Render(ref string label, int y, bool isSelected, SpriteBatch spriteBatch)
         {
-            TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), IsOn() ? "Yes" : "No", new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, null, null, null, null, null, 0);
+            Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), IsOn() ? "Yes" : "No", new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, null, null, null, null, null, 0);
             return true;
         }
 
@@ -154,7 +154,7 @@ namespace Game
 
         public override bool Render(ref string label, int y, bool isSelected, SpriteBatch spriteBatch)
         {
-            TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), label, new Vector2(DisplayWindow.Center, y), Game.Alignment.TopCenter, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null);
+            Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), label, new Vector2(DisplayWindow.Center, y), Game.Alignment.TopCenter, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null);
             label = "";
             return false;
         }
@@ -178,7 +178,7 @@ namespace Game
 
         public override bool Render(ref string label, int y, bool isSelected, SpriteBatch spriteBatch)
         {
-            TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), (label == "" ? "" : " ") + items[itemNum], new Vector2(MenuManager.StartPosition.X + (label == "" ? 0 : 110), y), Game.Alignment.TopLeft, null, null, null, null, null);
+            Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), (label == "" ? "" : " ") + items[itemNum], new Vector2(MenuManager.StartPosition.X + (label == "" ? 0 : 110), y), Game.Alignment.TopLeft, null, null, null, null, null);
             return true;
         }
 

@@ -88,7 +88,7 @@ namespace Game
 
     public void HideMenu()
     {
-      Input2.Mouse.SetVisible(false);
+      Input.Mouse.SetVisible(false);
       SetInGame(false);
     }
 
@@ -110,7 +110,7 @@ namespace Game
 
     public void StartIngame(bool showHelp)
     {
-      Input2.Mouse.SetVisible(true);
+      Input.Mouse.SetVisible(true);
       StartPosition = new Point(DisplayWindow.Center - frameIngame.Width / 2 + (int) ingameOffset.X, 90 + (int) ingameOffset.Y);
       OpenScreen(MenuPage.Ingame);
       SetInGame(true);
@@ -121,7 +121,7 @@ namespace Game
 
     public void ShowGameOver(bool canRestore)
     {
-      Input2.Mouse.SetVisible(true);
+      Input.Mouse.SetVisible(true);
       StartPosition = new Point(DisplayWindow.Center - frameIngame.Width / 2 + (int) ingameOffset.X, 90 + (int) ingameOffset.Y);
       OpenScreen(MenuPage.GameOver);
       SetInGame(true);
@@ -143,7 +143,7 @@ namespace Game
       menu[MenuPage.Keyboard].FindItem<KeyboardBindingEntry>(MenuOption.KeyAction).SetKey(GameSettings.keyboard[PlayerAction.Action]);
       menu[MenuPage.Keyboard].FindItem<KeyboardBindingEntry>(MenuOption.KeyShoot).SetKey(GameSettings.keyboard[PlayerAction.Shoot]);
       menu[MenuPage.Keyboard].FindItem<KeyboardBindingEntry>(MenuOption.KeyInventory).SetKey(GameSettings.keyboard[PlayerAction.Inventory]);
-      menu[MenuPage.Gamepad].FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectItem(Input2.Gamepad.ButtonLabel(GameSettings.gamepad[PlayerAction.Move]));
+      menu[MenuPage.Gamepad].FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectItem(Input.Gamepad.ButtonLabel(GameSettings.gamepad[PlayerAction.Move]));
       menu[MenuPage.Gamepad].FindItem<GamepadBindingEntry>(MenuOption.BtnStep).SetButton(GameSettings.gamepad[PlayerAction.Step]);
       menu[MenuPage.Gamepad].FindItem<GamepadBindingEntry>(MenuOption.BtnJump).SetButton(GameSettings.gamepad[PlayerAction.Jump]);
       menu[MenuPage.Gamepad].FindItem<GamepadBindingEntry>(MenuOption.BtnAction).SetButton(GameSettings.gamepad[PlayerAction.Action]);
@@ -157,7 +157,7 @@ namespace Game
       ShowMainMenu();
       backgrounds = new List<FadingImage>();
       for (int index = 0; index < 4; ++index)
-        backgrounds.Add(new FadingImage(ContentLoader2.LoadContent<Texture2D>("Textures/Menu/Episode" + (index + 1).ToString(), true), index));
+        backgrounds.Add(new FadingImage(ContentLoader.LoadContent<Texture2D>("Textures/Menu/Episode" + (index + 1).ToString(), true), index));
       selectGlyphs1 = new AnimatedSprite("Textures/Menu/Select1", 10, 1, 1f, false);
       selectGlyphs1.Unregister();
       selectGlyphs2 = new AnimatedSprite("Textures/Menu/Select2", 10, 1, 1f, false);
@@ -166,8 +166,8 @@ namespace Game
       selectGlyphs3.Unregister();
       ingameOffset = new Vector2(100f, 15f);
       frame = new Rectangle(StartPosition.X - 25, StartPosition.Y - 25, 180, selectGlyphs1.FrameCount * 37);
-      frameIngame = ContentLoader2.LoadContent<Texture2D>("Textures/Menu/Frame", true);
-      skyGamepad = new GamepadCursor(ContentLoader2.LoadContent<Texture2D>("Textures/Menu/SkyGamepad", true));
+      frameIngame = ContentLoader.LoadContent<Texture2D>("Textures/Menu/Frame", true);
+      skyGamepad = new GamepadCursor(ContentLoader.LoadContent<Texture2D>("Textures/Menu/SkyGamepad", true));
       RefreshGlyphs();
     }
 
@@ -195,37 +195,37 @@ namespace Game
       }
       else
       {
-        if (Input2.IsHelpPressed())
+        if (Input.IsHelpPressed())
           popup = engine.Help;
         if (current == menu[MenuPage.Keyboard] || current == menu[MenuPage.KeyboardMove] || current == menu[MenuPage.Gamepad])
           skyGamepad.UpdateTarget(current.GetSelectedAction());
-        if (Input2.Mouse.IsPressed(MouseButton.Left) && Input2.Mouse.IsOver(GetMenuBounds()))
+        if (Input.Mouse.IsPressed(MouseButton.Left) && Input.Mouse.IsOver(GetMenuBounds()))
         {
           current.SelectItemAtMouse();
           current.ActivateSelected();
         }
-        else if (Input2.IsCancelPressed())
+        else if (Input.IsCancelPressed())
           current.ActivateBack();
-        else if (Input2.IsConfirmPressed(false))
+        else if (Input.IsConfirmPressed(false))
           current.ActivateSelected();
-        if (Input2.IsDownPressed())
+        if (Input.IsDownPressed())
           current.SelectNext();
-        if (Input2.IsUpPressed())
+        if (Input.IsUpPressed())
           current.SelectPrevious();
-        if (current.HasNoSelection() && (Input2.Keyboard.AnyKeyDown() || Input2.Gamepad.AnyButtonPressed()))
+        if (current.HasNoSelection() && (Input.Keyboard.AnyKeyDown() || Input.Gamepad.AnyButtonPressed()))
           current.SelectIndex(0);
-        if (Input2.Mouse.HasMoved())
+        if (Input.Mouse.HasMoved())
         {
-          if (Input2.Mouse.IsOver(GetMenuBounds()))
+          if (Input.Mouse.IsOver(GetMenuBounds()))
             current.SelectItemAtMouse();
           else
             current.SelectIndex(-1);
         }
         if (current.SelectionChanged())
           showGliphs = true;
-        if (Input2.IsRightPressed())
+        if (Input.IsRightPressed())
           current.AdjustLeft();
-        if (Input2.IsLeftPressed())
+        if (Input.IsLeftPressed())
           current.AdjustRight();
       }
     }

@@ -292,7 +292,7 @@ abstract class MenuScreen
 
     public void SelectItemAtMouse()
     {
-        if (Input2.Mouse.Position.X > 0 && Input2.Mouse.Position.X < DisplayWindow.Width)
+        if (Input.Mouse.Position.X > 0 && Input.Mouse.Position.X < DisplayWindow.Width)
         {
             result = -1;
             int t = 0;
@@ -300,7 +300,7 @@ abstract class MenuScreen
             {
                 if (!items[i].Selected)
                 {
-                    if (items[i].HasAction && Input2.Mouse.Position.Y > MenuManager.StartPosition.Y + t * 37 && Input2.Mouse.Position.Y < MenuManager.StartPosition.Y + (t + 1) * 37)
+                    if (items[i].HasAction && Input.Mouse.Position.Y > MenuManager.StartPosition.Y + t * 37 && Input.Mouse.Position.Y < MenuManager.StartPosition.Y + (t + 1) * 37)
                     {
                         result = t;
                         break;

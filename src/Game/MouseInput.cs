@@ -35,8 +35,8 @@ namespace Game
         public void Update()
         {
             // Switch away from the gamepad once the mouse is clicked or moved
-            if (Input2.Gamepad.AnyPressed && (AnyButtonPressed() || HasMoved()))
-                Input2.Gamepad.AnyPressed = false;
+            if (Input.Gamepad.AnyPressed && (AnyButtonPressed() || HasMoved()))
+                Input.Gamepad.AnyPressed = false;
 
             // Update the previous observed state
             previous = Mouse.GetState();
@@ -163,7 +163,7 @@ namespace Game
 
         public void SetPosition(int x, int y)
         {
-            if (Input2.Gamepad.AnyPressed)
+            if (Input.Gamepad.AnyPressed)
                 return;
 
             if (!GameSettings.IsFullscreen())

@@ -332,41 +332,41 @@ namespace Game {
 			}
 			
 			public void Update(Player player, DungeonScreen level) {
-				if (Input2.IsHeld(Game.PlayerAction.Left) ^ Input2.IsHeld(Game.PlayerAction.Right) ^ Input2.IsHeld(Game.PlayerAction.Down) ^ Input2.IsHeld(Game.PlayerAction.Up) ^ Input2.IsHeld(Game.PlayerAction.Jump) ^ Input2.IsHeld(Game.PlayerAction.Step) ^ Input2.IsHeld(Game.PlayerAction.Shoot)) {
-					if (Input2.IsHeld(Game.PlayerAction.Left)) {
+				if (Input.IsHeld(Game.PlayerAction.Left) ^ Input.IsHeld(Game.PlayerAction.Right) ^ Input.IsHeld(Game.PlayerAction.Down) ^ Input.IsHeld(Game.PlayerAction.Up) ^ Input.IsHeld(Game.PlayerAction.Jump) ^ Input.IsHeld(Game.PlayerAction.Step) ^ Input.IsHeld(Game.PlayerAction.Shoot)) {
+					if (Input.IsHeld(Game.PlayerAction.Left)) {
 						if (player.DirectionView == Facing.Right) {
 							player.ChangeState(player.turn);
 						} else {
 							player.ChangeState(player.run);
 						}
-					} else if (Input2.IsHeld(Game.PlayerAction.Right)) {
+					} else if (Input.IsHeld(Game.PlayerAction.Right)) {
 						if (player.DirectionView == Facing.Left) {
 							player.ChangeState(player.turn);
 						} else {
 							player.ChangeState(player.run);
 						}
 					} else {
-						if (!player.Crouch && Input2.IsHeld(Game.PlayerAction.Down) && level.GetCurrentRoom().HasGroundAhead(player)) {
+						if (!player.Crouch && Input.IsHeld(Game.PlayerAction.Down) && level.GetCurrentRoom().HasGroundAhead(player)) {
 							(player.climb as ClimbState).SetClimbingDown();
 							player.ChangeState(player.climb);
 							return;
-						} else if ((!player.Crouch && Input2.IsHeld(Game.PlayerAction.Down)) || (player.Crouch && Input2.IsHeld(Game.PlayerAction.Up) && level.GetCurrentRoom().IsNotHalfWall(player.TilePosition()))) {
+						} else if ((!player.Crouch && Input.IsHeld(Game.PlayerAction.Down)) || (player.Crouch && Input.IsHeld(Game.PlayerAction.Up) && level.GetCurrentRoom().IsNotHalfWall(player.TilePosition()))) {
 							player.ChangeState(player.crouch);
-						} else if (Input2.WasPressed(Game.PlayerAction.Shoot)) {
+						} else if (Input.WasPressed(Game.PlayerAction.Shoot)) {
 							player.ChangeState(player.shoot);
 						} else if (!player.Crouch) {
-							if (Input2.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().IsGap(player.TilePosition())) {
+							if (Input.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().IsGap(player.TilePosition())) {
 								player.ChangeState(player.shimmy);
-							} else if (Input2.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().HasOpenAbove(player.TilePosition())) {
+							} else if (Input.WasPressed(Game.PlayerAction.Up) && level.GetCurrentRoom().HasOpenAbove(player.TilePosition())) {
 								if (level.GetCurrentRoom().CanStepUp(player)) {
 									(player.climb as ClimbState).SetClimbingUp();
 									player.ChangeState(player.climb);
 								} else {
 									player.ChangeState(player.jumpUp);
 								}
-							} else if (Input2.IsHeld(Game.PlayerAction.Jump)) {
+							} else if (Input.IsHeld(Game.PlayerAction.Jump)) {
 								player.ChangeState(player.jump);
-							} else if (Input2.IsHeld(Game.PlayerAction.Step)) {
+							} else if (Input.IsHeld(Game.PlayerAction.Step)) {
 								player.ChangeState(player.step);
 							}
 						}
@@ -819,14 +819,14 @@ namespace Game {
 
 				Vector2 oldPosition = player.position;
 
-				if (player.DirectionView == Facing.Left && (player.Crouch || Input2.IsHeld(Game.PlayerAction.Left))) {
+				if (player.DirectionView == Facing.Left && (player.Crouch || Input.IsHeld(Game.PlayerAction.Left))) {
 					player.animation = player.Crouch ? player.animCrouchRollLeft : player.animRunLeft;
 					player.position.X -= speed;
-				} else if (player.DirectionView == Facing.Right && (player.Crouch || Input2.IsHeld(Game.PlayerAction.Right))) {
+				} else if (player.DirectionView == Facing.Right && (player.Crouch || Input.IsHeld(Game.PlayerAction.Right))) {
 					player.animation = player.Crouch ? player.animCrouchRollRight : player.animRunRight;
 					player.position.X += speed;
 				} else {
-					if (frame > 4 && Input2.IsHeld(Game.PlayerAction.Up)) {
+					if (frame > 4 && Input.IsHeld(Game.PlayerAction.Up)) {
 						player.ChangeState(player.jump);
 					} else {
 						player.ChangeState(player.idle);
@@ -869,16 +869,16 @@ namespace Game {
 
 				player.animation = player.animShimmyStop;
 
-				if (Input2.WasReleased(Game.PlayerAction.Down)) {
+				if (Input.WasReleased(Game.PlayerAction.Down)) {
 					player.ChangeState(player.idle);
-				} else if (Input2.IsHeld(Game.PlayerAction.Left)) {
+				} else if (Input.IsHeld(Game.PlayerAction.Left)) {
 					player.position.X -= speed;
 					if (level.GetCurrentRoom().IsGap(player.TilePosition())) {
 						player.animation = player.animShimmyLeft;
 					} else {
 						player.position = oldPosition;
 					}
-				} else if (Input2.IsHeld(Game.PlayerAction.Right)) {
+				} else if (Input.IsHeld(Game.PlayerAction.Right)) {
 					player.position.X += speed;
 					if (level.GetCurrentRoom().IsGap(player.TilePosition())) {
 						player.animation = player.animShimmyRight;

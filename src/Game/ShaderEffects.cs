@@ -10,7 +10,7 @@ namespace Game
 
         public static void LoadShaders()
         {
-            hlsl = ContentLoader2.LoadContent<Effect>("Effects/Shaders", true);
+            hlsl = ContentLoader.LoadContent<Effect>("Effects/Shaders", true);
         }
 
         public static void BeginWhiteTint(this SpriteBatch batch)

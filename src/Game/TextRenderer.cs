@@ -64,7 +64,7 @@ namespace Game
 
         public int MeasureWidth(string text)
         {
-            return (int)GetFont().MeasureString(text.Replace(TextRenderer2.buttonChar, ' ')).X;
+            return (int)GetFont().MeasureString(text.Replace(Fonts.buttonChar, ' ')).X;
         }
     }
 }

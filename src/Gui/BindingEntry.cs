@@ -44,7 +44,7 @@ namespace Game
 
     public override bool Render(ref string text, int top, bool selected, SpriteBatch spriteBatch)
     {
-      TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false), GetLabel(spriteBatch, top), new Vector2((float) (MenuManager.StartPosition.X + 110), (float) top), Game.Alignment.TopLeft, null, null, null, null, null);
+      Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false), GetLabel(spriteBatch, top), new Vector2((float) (MenuManager.StartPosition.X + 110), (float) top), Game.Alignment.TopLeft, null, null, null, null, null);
       return true;
     }
 

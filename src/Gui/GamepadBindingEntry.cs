@@ -16,15 +16,15 @@ namespace App.Menus
 
     protected override bool CaptureInput()
     {
-      if (Game.Input2.Keyboard.WasKeyPressed(Keys.Escape) || Game.Input2.Mouse.IsPressed(Game.MouseButton.Right))
+      if (Game.Input.Keyboard.WasKeyPressed(Keys.Escape) || Game.Input.Mouse.IsPressed(Game.MouseButton.Right))
       {
         reading = false;
       }
       else
       {
-        if (Game.Input2.Gamepad.AnyButtonPressed())
+        if (Game.Input.Gamepad.AnyButtonPressed())
         {
-          Game.GamepadButton button = Game.Input2.Gamepad.FirstPressedButton();
+          Game.GamepadButton button = Game.Input.Gamepad.FirstPressedButton();
           if (button == currentGamepadButton || !Game.GameSettings.gamepad.ContainsValue(button) && !Game.GamepadInput.IsMoveButton(button))
           {
             if (button != Game.GamepadButton.Back && button != Game.GamepadButton.Start && button != Game.GamepadButton.None)
@@ -37,15 +37,15 @@ namespace App.Menus
       return reading;
     }
 
-    protected override void ApplyBinding() => Game.GameSettings.gamepad[Game.Input2.ParseAction(Alignment)] = currentGamepadButton;
+    protected override void ApplyBinding() => Game.GameSettings.gamepad[Game.Input.ParseAction(Alignment)] = currentGamepadButton;
 
-    protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetLabel2(spriteBatch, top);
+    protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetButtonLabel(spriteBatch, top);
 
-    protected string GetLabel2(SpriteBatch spriteBatch, int top)
+    protected string GetButtonLabel(SpriteBatch spriteBatch, int top)
     {
       string str;
       if (!reading)
-        str = Game.TextRenderer2.buttonChar.ToString() + currentGamepadButton.ToString();
+        str = Game.Fonts.buttonChar.ToString() + currentGamepadButton.ToString();
       else
         str = "...";
       return " " + str;

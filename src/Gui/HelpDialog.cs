@@ -44,11 +44,11 @@ namespace Game
 
     public void Initialize()
     {
-      if (page < messages.Count - 1 && Input2.IsRightPressed())
+      if (page < messages.Count - 1 && Input.IsRightPressed())
         ++page;
-      else if (page > 0 && Input2.IsLeftPressed())
+      else if (page > 0 && Input.IsLeftPressed())
         --page;
-      if (Input2.IsCancelPressed() || Input2.IsConfirmPressed(Input2.Mouse.IsPressed(MouseButton.Left)))
+      if (Input.IsCancelPressed() || Input.IsConfirmPressed(Input.Mouse.IsPressed(MouseButton.Left)))
       {
         SetClosed(true);
         page = 0;
@@ -64,9 +64,9 @@ namespace Game
         SpriteBatchExtensions.DrawTexture(spriteBatch, walls.GetFrame((int) (EpisodeTheme.CurrentEpisode == EpisodeTheme.EpisodeId.Four ? EpisodeTheme.EpisodeId.One : EpisodeTheme.CurrentEpisode)), new Vector2?(new Vector2(0.0f, (float) (534 - index * 128))), SpriteEffects.None, new Placement?(), null, 1f, 0f);
       DrawSeparator(spriteBatch, 90);
       DrawSeparator(spriteBatch, 480);
-      TextRenderer2.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, titles[page], new Vector2(139f, 56f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
-      TextRenderer2.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, messages[page], new Vector2(139f, 103f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 480);
-      TextRenderer2.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, "Press SELECT to return             " + (page > 0 ? "<" : "  ") + " Page " + (page + 1).ToString() + " of " + messages.Count.ToString() + " " + (page < messages.Count - 1 ? ">" : "  "), new Vector2(139f, 491f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, titles[page], new Vector2(139f, 56f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, messages[page], new Vector2(139f, 103f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 480);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, "Press SELECT to return             " + (page > 0 ? "<" : "  ") + " Page " + (page + 1).ToString() + " of " + messages.Count.ToString() + " " + (page < messages.Count - 1 ? ">" : "  "), new Vector2(139f, 491f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
     }
   }
 }

@@ -25,15 +25,15 @@ namespace App.Menus
 
     protected override bool CaptureInput()
     {
-      if (Game.Input2.Keyboard.WasKeyPressed(Keys.Escape) || Game.Input2.Mouse.IsPressed(Game.MouseButton.Right) || Game.Input2.Gamepad.AnyButtonPressed())
+      if (Game.Input.Keyboard.WasKeyPressed(Keys.Escape) || Game.Input.Mouse.IsPressed(Game.MouseButton.Right) || Game.Input.Gamepad.AnyButtonPressed())
       {
         reading = false;
       }
       else
       {
-        if (Game.Input2.Keyboard.AnyKeyDown())
+        if (Game.Input.Keyboard.AnyKeyDown())
         {
-          Keys[] keys = Game.Input2.Keyboard.GetPressedKeys2();
+          Keys[] keys = Game.Input.Keyboard.GetPressedKeys();
           var key = keys[0];
           if (keys.Length > 1 && Array.IndexOf(keys, Keys.RightAlt) > -1)
             key = Keys.RightAlt;
@@ -51,15 +51,15 @@ namespace App.Menus
       return reading;
     }
 
-    protected override void ApplyBinding() => Game.GameSettings.keyboard[Game.Input2.ParseAction(Alignment)] = currentKey;
+    protected override void ApplyBinding() => Game.GameSettings.keyboard[Game.Input.ParseAction(Alignment)] = currentKey;
 
-    protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetLabel3(spriteBatch, top);
+    protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetKeyLabel(spriteBatch, top);
 
-    protected string GetLabel3(SpriteBatch spriteBatch, int top)
+    protected string GetKeyLabel(SpriteBatch spriteBatch, int top)
     {
       string str;
       if (!reading)
-        str = Game.TextRenderer2.keyOpenChar.ToString() + Game.Input2.Keyboard.KeyToText(currentKey) + Game.TextRenderer2.keyCloseChar.ToString();
+        str = Game.Fonts.keyOpenChar.ToString() + Game.Input.Keyboard.KeyToText(currentKey) + Game.Fonts.keyCloseChar.ToString();
       else
         str = "...";
       return " " + str;

@@ -30,7 +30,7 @@ namespace Game
 
     public void Initialize()
     {
-      if (Input2.IsCancelPressed() || Input2.IsConfirmPressed(frame.Contains(Input2.Mouse.Position)))
+      if (Input.IsCancelPressed() || Input.IsConfirmPressed(frame.Contains(Input.Mouse.Position)))
         SetClosed(true);
     }
 
@@ -38,12 +38,12 @@ namespace Game
     {
       ShapeDrawer.DrawFilledRectangle(spriteBatch, new Rectangle(0, 0, DisplayWindow.Width, DisplayWindow.Height), new Color(Color.Black, 0.4f));
       int num = 160;
-      frame = new Rectangle(num, DisplayWindow.Middle, DisplayWindow.Width - num * 2, TextRenderer2.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true)) * (4 + numberOfLines));
+      frame = new Rectangle(num, DisplayWindow.Middle, DisplayWindow.Width - num * 2, Fonts.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true)) * (4 + numberOfLines));
       frame.Y -= frame.Height / 2;
       ShapeDrawer.DrawFilledRectangle(spriteBatch, frame, Color.Black);
       ShapeDrawer.DrawRoundedRectangle(spriteBatch, frame, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode), 10, 20);
-      TextRenderer2.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message, new Vector2((float) DisplayWindow.Center, (float) (DisplayWindow.Middle - TextRenderer2.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true)))), numberOfLines == 1 ? Alignment.TopCenter : Alignment.MiddleCenter, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, DisplayWindow.Width - 40);
-      TextRenderer2.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), "OK", new Vector2((float) DisplayWindow.Center, (float) (frame.Bottom - 5)), Alignment.BottomCenter, null, null, null, null, null, 0);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message, new Vector2((float) DisplayWindow.Center, (float) (DisplayWindow.Middle - Fonts.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true)))), numberOfLines == 1 ? Alignment.TopCenter : Alignment.MiddleCenter, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, DisplayWindow.Width - 40);
+      Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), "OK", new Vector2((float) DisplayWindow.Center, (float) (frame.Bottom - 5)), Alignment.BottomCenter, null, null, null, null, null, 0);
     }
   }
 }

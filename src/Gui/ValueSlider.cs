@@ -39,12 +39,12 @@ namespace Game
 
     public void Initialize()
     {
-      if (Input2.Mouse.IsReleased(MouseButton.Left))
+      if (Input.Mouse.IsReleased(MouseButton.Left))
       {
         SetClosed(true);
         return;
       }
-      int position = Math.Min(Math.Max(Input2.Mouse.Position.X - MenuManager.StartPosition.X - 1, 0), 100);
+      int position = Math.Min(Math.Max(Input.Mouse.Position.X - MenuManager.StartPosition.X - 1, 0), 100);
       if ((int) GetValue() != position)
       {
         SetValue((Percentage) position);
@@ -73,7 +73,7 @@ namespace Game
     {
       bar.SetBorderColor(EpisodeTheme.Ingame & selected ? EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode) : EpisodeTheme.GetEpisodeDarkColor(EpisodeTheme.CurrentEpisode));
       bar.SetFillColor(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode));
-      bar.DrawBar(spriteBatch, new Rectangle(MenuManager.StartPosition.X, top + 1, 102, TextRenderer2.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false)) - 6), GetValue());
+      bar.DrawBar(spriteBatch, new Rectangle(MenuManager.StartPosition.X, top + 1, 102, Fonts.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false)) - 6), GetValue());
       return true;
     }
 

@@ -10,7 +10,7 @@ namespace Game
     /// <summary>
     /// Datei zum verwalten des Contents
     /// </summary>
-    static class ContentLoader2
+    static class ContentLoader
     {
         private static ContentManager permanentContent;
         private static ContentManager content;

@@ -176,7 +176,7 @@ namespace App.Menus
             currentRoomIndex = Point.Zero;
 
             Game.Level level_first = null;
-            using (BinaryReader reader = new BinaryReader(Game.ContentLoader2.OpenFile("Rooms" + GetFloorIndex() + ".dat")))
+            using (BinaryReader reader = new BinaryReader(Game.ContentLoader.OpenFile("Rooms" + GetFloorIndex() + ".dat")))
             {
                 while (reader.BaseStream.Position != reader.BaseStream.Length)
                 {
@@ -300,11 +300,11 @@ namespace App.Menus
             {
                 engine.MenuSystem.ShowGameOver(save != null);
             }
-            else if (Game.Input2.IsCancelPressed())
+            else if (Game.Input.IsCancelPressed())
             {
                 engine.MenuSystem.StartIngame(false);
             }
-            else if (Game.Input2.IsHelpPressed())
+            else if (Game.Input.IsHelpPressed())
             {
                 engine.MenuSystem.StartIngame(true);
             }

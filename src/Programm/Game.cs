@@ -31,7 +31,7 @@ namespace Game
                 using (var game = new MainGame())
                 {
                     game.Run();
-                    ContentLoader2.UnloadContent(true);
+                    ContentLoader.UnloadContent(true);
                 }
             }
             catch (Exception e)

@@ -83,7 +83,7 @@ namespace Game
                                     try
                                     {
                                         Enum.TryParse(bind.button, out Keys key);
-                                        keyboard[Input2.ParseAction(bind.action)] = key;
+                                        keyboard[Input.ParseAction(bind.action)] = key;
                                     }
                                     catch { }
                                 }
@@ -95,7 +95,7 @@ namespace Game
                                     try
                                     {
                                         Enum.TryParse(bind.button, out GamepadButton key);
-                                        gamepad[Input2.ParseAction(bind.action)] = key;
+                                        gamepad[Input.ParseAction(bind.action)] = key;
                                     }
                                     catch { }
                                 }

@@ -14,7 +14,7 @@ namespace Game
         {
             if(music == null)
             {
-                music = ContentLoader2.LoadContent<Song>("Sounds/Music", true);
+                music = ContentLoader.LoadContent<Song>("Sounds/Music", true);
                 MediaPlayer.IsRepeating = true;
             }
         }

@@ -63,7 +63,7 @@ public class StartTests
             Console.SetError(shown);
             try
             {
-                Assert.Null(ContentLoader2.LoadContent<Texture2D>("Textures/Missing"));
+                Assert.Null(ContentLoader.LoadContent<Texture2D>("Textures/Missing"));
                 Frames();
             }
             finally

@@ -21,7 +21,7 @@ class EpisodeMenu : BaseMenuItem
         EpisodeTheme.CurrentEpisode = (EpisodeTheme.EpisodeId)(episode - 1);
 
         // Check Rooms File
-        if (!ContentLoader2.ContentExists($"Rooms{episode}", "dat"))
+        if (!ContentLoader.ContentExists($"Rooms{episode}", "dat"))
         {
             engine.MenuSystem.SetPopup(new MessageDialog(MenuOption.Episode3, "Episode not available.", 1));
             return;

@@ -75,19 +75,19 @@ namespace App.Menus
             this.line = new AnimatedSprite("Textures/Intro/Line", 1, 3, 1, false);
 
             this.intros[0] = new SymbolSet(SymbolSet.SymbolStyle.Hieroglyphs, false);
-            this.intros[0].Add2(0, Alignment.TopRight, "Episode I\nThe Eye Of Osiris\n\nIn the writings of the Ancient World,\nlegend tells of Osiris, Egyptian God of the\nunderworld, possessed of power over life\nand death.\n\nMany have long since sought the mythical\nEye of Osiris, a priceless relic set with\na blood red stone, lost for thousands of\nyears. There are few who still believe it\nholds the key to immortality.");
-            this.intros[0].Add2(0, Alignment.TopRight, "\nDriven by legend and adventure, Lara Croft\njourneyed to Abydos, to the Osirid Temple,\nin search of the fabled jewel.\n\nArmed with her knowledge of the pharaohs,\nLara locates the entrance to the hidden\ncatacombs that lay undiscovered,\nbeneath the temple ruins...");
+            this.intros[0].AddPage(0, Alignment.TopRight, "Episode I\nThe Eye Of Osiris\n\nIn the writings of the Ancient World,\nlegend tells of Osiris, Egyptian God of the\nunderworld, possessed of power over life\nand death.\n\nMany have long since sought the mythical\nEye of Osiris, a priceless relic set with\na blood red stone, lost for thousands of\nyears. There are few who still believe it\nholds the key to immortality.");
+            this.intros[0].AddPage(0, Alignment.TopRight, "\nDriven by legend and adventure, Lara Croft\njourneyed to Abydos, to the Osirid Temple,\nin search of the fabled jewel.\n\nArmed with her knowledge of the pharaohs,\nLara locates the entrance to the hidden\ncatacombs that lay undiscovered,\nbeneath the temple ruins...");
 
             this.intros[1] = new SymbolSet(SymbolSet.SymbolStyle.Stripes, false);
-            this.intros[1].Add2(1, Alignment.TopLeft, "Episode II\nThe Shadow Falls\n\nFollowing her failure in Abydos, Lara returned\nhome, vowing to retrieve the ancient Eye of\nOsiris from the mysterious men who seized it.\nHer only clue to their identity was the insignia\non the helicopter they fled in.\n\nLara discovered that the logo belonged to the\nOTS Consortium, a powerful investment group\nmade up of many of the world's wealthiest\nfinancial corporations.");
-            this.intros[1].Add2(2, Alignment.TopRight, "Further inquiry revealed the consortium's\nownership of an old industrial warehouse\ncomplex on the outskirts of Berne,\nSwitzerland. Lara's sources indicated that\nthis was the most likely location of the\nartefact she sought.\n\nDetermined to investigate,\nshe parachutes through the twilight\nto alight on the roof of the complex...");
+            this.intros[1].AddPage(1, Alignment.TopLeft, "Episode II\nThe Shadow Falls\n\nFollowing her failure in Abydos, Lara returned\nhome, vowing to retrieve the ancient Eye of\nOsiris from the mysterious men who seized it.\nHer only clue to their identity was the insignia\non the helicopter they fled in.\n\nLara discovered that the logo belonged to the\nOTS Consortium, a powerful investment group\nmade up of many of the world's wealthiest\nfinancial corporations.");
+            this.intros[1].AddPage(2, Alignment.TopRight, "Further inquiry revealed the consortium's\nownership of an old industrial warehouse\ncomplex on the outskirts of Berne,\nSwitzerland. Lara's sources indicated that\nthis was the most likely location of the\nartefact she sought.\n\nDetermined to investigate,\nshe parachutes through the twilight\nto alight on the roof of the complex...");
 
             this.intros[2] = new SymbolSet(SymbolSet.SymbolStyle.PlanetSymbols, true);
-            this.intros[2].Add2(3, Alignment.TopLeft, "Episode III\nThe Last Midnight\n\nThe vault door slammed shut behind Lara,\nleaving her trapped in the flickering\ntorchlight of the hidden stairwell. Although\nshe had learned the origin of the thieves, she\nwas still in the dark. Their motives for\nremoving the ancient Eye of Osiris from its\nEgyptian resting place remained a mystery,\nbut it was becoming clear that behind the\npublic face of the OTS Consortium there\nlurked a dark and dangerous secret...");
+            this.intros[2].AddPage(3, Alignment.TopLeft, "Episode III\nThe Last Midnight\n\nThe vault door slammed shut behind Lara,\nleaving her trapped in the flickering\ntorchlight of the hidden stairwell. Although\nshe had learned the origin of the thieves, she\nwas still in the dark. Their motives for\nremoving the ancient Eye of Osiris from its\nEgyptian resting place remained a mystery,\nbut it was becoming clear that behind the\npublic face of the OTS Consortium there\nlurked a dark and dangerous secret...");
 
             this.intros[3] = new SymbolSet(SymbolSet.SymbolStyle.Hieroglyphs, true);
-            this.intros[3].Add2(4, Alignment.TopLeft, "Following Their defeat in Switzerland, the\nremnants of the evil OTS cult have travelled\nonce again to Egypt. Seeking vengeance\nagainst famed adventurer Lara Croft, they\nhave violated the sacred Buried Temple of\nAnubis, ancient Protector of the spirits of\nthe dead.\n\nTheir plan remains a mystery, yet\nunbeknownst to them, they are being\nwatched...");
-            this.intros[3].Add2(5, Alignment.TopLeft, "Ok Lara, we've been monitoring the excavation\nfor five days. Mercenaries are arriving by the\ntruckload and the temple is now very heavily\nguarded. Whatever they're after this time,\nthey aren't taking any chances. We have\nevery reason to believe this could all be a\ntrap. I know that's a risk you're willing to\ntake, but just be careful. If you don't come\nout, I'm not coming in after you.\n\nHave a look around and see if you can work out\nwhat they're up to.");
+            this.intros[3].AddPage(4, Alignment.TopLeft, "Following Their defeat in Switzerland, the\nremnants of the evil OTS cult have travelled\nonce again to Egypt. Seeking vengeance\nagainst famed adventurer Lara Croft, they\nhave violated the sacred Buried Temple of\nAnubis, ancient Protector of the spirits of\nthe dead.\n\nTheir plan remains a mystery, yet\nunbeknownst to them, they are being\nwatched...");
+            this.intros[3].AddPage(5, Alignment.TopLeft, "Ok Lara, we've been monitoring the excavation\nfor five days. Mercenaries are arriving by the\ntruckload and the temple is now very heavily\nguarded. Whatever they're after this time,\nthey aren't taking any chances. We have\nevery reason to believe this could all be a\ntrap. I know that's a risk you're willing to\ntake, but just be careful. If you don't come\nout, I'm not coming in after you.\n\nHave a look around and see if you can work out\nwhat they're up to.");
 
             switch (this.episode)
             {
@@ -155,16 +155,16 @@ namespace App.Menus
                 if (this.canContinue)
                 {
                     if (
-                        Input2.IsCancelPressed() ||
-                        Input2.WasPressed(PlayerAction.Shoot) ||
-                        Input2.Keyboard.WasKeyPressed(Keys.Enter) ||
-                        Input2.Mouse.IsPressed(MouseButton.Left))
+                        Input.IsCancelPressed() ||
+                        Input.WasPressed(PlayerAction.Shoot) ||
+                        Input.Keyboard.WasKeyPressed(Keys.Enter) ||
+                        Input.Mouse.IsPressed(MouseButton.Left))
                     {
                         this.FadeOut();
                     }
                     else if (this.intros[this.episode - 1].IsShuffled && this.current != this.intros[this.episode - 1].Codes.Count)
                     {
-                        if (Input2.WasPressed(PlayerAction.Step) || Input2.Mouse.IsPressed(MouseButton.Right))
+                        if (Input.WasPressed(PlayerAction.Step) || Input.Mouse.IsPressed(MouseButton.Right))
                         {
                             this.onlyHint = true;
                             this.FadeOut();
@@ -195,12 +195,12 @@ namespace App.Menus
                 this.DrawLine(this.spriteBatch, 121);
                 this.DrawLine(this.spriteBatch, this.hint.IsLocked ? 393 : 425);
 
-                TextRenderer2.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.hint.Name, new Vector2(DisplayWindow.Center, 82), Alignment.TopCenter);
-                TextRenderer2.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.hint.Description, new Vector2(this.hint.IsLocked ? 149 : 119, 185), Alignment.TopLeft);
+                Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.hint.Name, new Vector2(DisplayWindow.Center, 82), Alignment.TopCenter);
+                Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.hint.Description, new Vector2(this.hint.IsLocked ? 149 : 119, 185), Alignment.TopLeft);
 
                 if (this.canContinue)
                 {
-                    TextRenderer2.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, "Press SELECT to continue", new Vector2(DisplayWindow.Center, 495 - (this.hint.IsLocked ? 16 : 0)), Alignment.TopCenter);
+                    Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, "Press SELECT to continue", new Vector2(DisplayWindow.Center, 495 - (this.hint.IsLocked ? 16 : 0)), Alignment.TopCenter);
                 }
 
                 if (this.fadeState != FadeState.None)
@@ -210,10 +210,10 @@ namespace App.Menus
             }
             else
             {
-                TextRenderer2.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.intros[this.episode - 1].Labels[this.current], new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 223 : 494, 61), this.intros[this.episode - 1].Items[this.current]);
+                Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.intros[this.episode - 1].Labels[this.current], new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 223 : 494, 61), this.intros[this.episode - 1].Items[this.current]);
                 if (this.canContinue)
                 {
-                    TextRenderer2.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, "Press SELECT to continue" + (this.intros[this.episode - 1].IsShuffled ? " or GREEN to skip" : ""), new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 223 : 495, 463), this.intros[this.episode - 1].Items[this.current]);
+                    Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, "Press SELECT to continue" + (this.intros[this.episode - 1].IsShuffled ? " or GREEN to skip" : ""), new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 223 : 495, 463), this.intros[this.episode - 1].Items[this.current]);
                 }
 
                 if (this.fadeState == FadeState.In)

@@ -14,7 +14,7 @@ namespace App.Menus
             this.background = new Texture2D[4];
             for (var i = 0; i < this.background.Length; i++)
             {
-                this.background[i] = ContentLoader2.LoadContent<Texture2D>("Textures/Menu/Loading" + (i + 1), true);
+                this.background[i] = ContentLoader.LoadContent<Texture2D>("Textures/Menu/Loading" + (i + 1), true);
             }
         }
 

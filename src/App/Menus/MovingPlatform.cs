@@ -48,7 +48,7 @@ namespace App.Menus
 
         public override void Update(DungeonScreen screen)
         {            
-            if (moving == 0 && Input2.WasPressed(PlayerAction.Action) && screen.GetWorld().GetAction() == Player.PlayerAction.Action && screen.GetWorld().IsIdle())
+            if (moving == 0 && Input.WasPressed(PlayerAction.Action) && screen.GetWorld().GetAction() == Player.PlayerAction.Action && screen.GetWorld().IsIdle())
             {
                 if (screen.GetCurrentRoom().HasOpenAbove(screen.GetWorld().TilePosition()))
                 {

@@ -347,7 +347,7 @@ namespace App.Menus
 
         public override void Tick()
         {
-            if (Input2.WasPressed(PlayerAction.Action) && IsPulled() == false)
+            if (Input.WasPressed(PlayerAction.Action) && IsPulled() == false)
             {
                 textureBack = pulledTexture;
                 SetDoorOpened(true);
@@ -387,7 +387,7 @@ namespace App.Menus
 
         public override void Tick()
         {
-            if (openedDoor == false && Input2.WasPressed(PlayerAction.Action))
+            if (openedDoor == false && Input.WasPressed(PlayerAction.Action))
             {
                 SetDoorOpened(true);
             }

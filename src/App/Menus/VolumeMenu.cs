@@ -21,7 +21,7 @@ class VolumeMenu : MenuScreen
 
     private void OpenVolume()
     {
-        if (Input2.Mouse.IsPressed(MouseButton.Left))
+        if (Input.Mouse.IsPressed(MouseButton.Left))
         {
             engine.MenuSystem.SetPopup(this.FindItem<ValueSlider>(MenuOption.Volume));
         }
