@@ -2,28 +2,28 @@ using System.Collections.Generic;
 
 namespace Game
 {
-    class SymbolSet
+    class IntroPages
     {
         public SymbolStyle Style { get; private set; }
-        public List<int> Codes { get; private set; }
-        public List<Alignment> Items { get; private set; }
-        public List<string> Labels { get; private set; }
-        public bool IsShuffled { get; private set; }
+        public List<int> Pictures { get; private set; }
+        public List<Alignment> Alignments { get; private set; }
+        public List<string> Texts { get; private set; }
+        public bool IsSkippable { get; private set; }
 
-        public SymbolSet(SymbolStyle style, bool isShuffled = false)
+        public IntroPages(SymbolStyle style, bool isSkippable = false)
         {
             Style = style;
-            Codes = new List<int>();
-            Items = new List<Alignment>();
-            Labels = new List<string>();
-            IsShuffled = isShuffled;
+            Pictures = new List<int>();
+            Alignments = new List<Alignment>();
+            Texts = new List<string>();
+            IsSkippable = isSkippable;
         }
 
-        public void AddPage(int code, Alignment item, string label)
+        public void AddPage(int picture, Alignment alignment, string text)
         {
-            Codes.Add(code);
-            Items.Add(item);
-            Labels.Add(label);
+            Pictures.Add(picture);
+            Alignments.Add(alignment);
+            Texts.Add(text);
         }
 
         public enum SymbolStyle

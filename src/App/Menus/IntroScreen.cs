@@ -8,12 +8,12 @@ namespace App.Menus
 {
     class IntroScreen : GameScreen
     {
-        private SymbolSet[] intros;
+        private IntroPages[] intros;
 
         private FadeState fadeState;
 
         private float fade;
-        private bool IsLast => current > this.intros[this.episode - 1].Codes.Count - 1;
+        private bool IsLast => current > this.intros[this.episode - 1].Pictures.Count - 1;
 
         private AnimatedSprite side;
 
@@ -28,7 +28,7 @@ namespace App.Menus
         private IntervalTimer timerContinue;
         private bool canContinue;
 
-        private ControlHint hint;
+        private LevelHint hint;
 
         public IntroScreen(MainGame engine, int episode, bool onlyHint = false)
             : base(engine)
@@ -36,7 +36,7 @@ namespace App.Menus
             this.Name = "Intro";
             this.episode = episode;
             this.onlyHint = onlyHint;
-            this.intros = new SymbolSet[4];
+            this.intros = new IntroPages[4];
             this.timerContinue = new IntervalTimer(Program.FPS, this.ContinueTimeout);
             this.FadeIn();
         }
@@ -61,7 +61,7 @@ namespace App.Menus
 
         private void Skip()
         {
-            this.current = this.intros[this.episode - 1].Codes.Count;
+            this.current = this.intros[this.episode - 1].Pictures.Count;
 
             this.canContinue = false;
             this.timerContinue.Start();
@@ -74,34 +74,34 @@ namespace App.Menus
             this.side = new AnimatedSprite("Textures/Intro/Side", 6, 1, 1, false);
             this.line = new AnimatedSprite("Textures/Intro/Line", 1, 3, 1, false);
 
-            this.intros[0] = new SymbolSet(SymbolSet.SymbolStyle.Hieroglyphs, false);
+            this.intros[0] = new IntroPages(IntroPages.SymbolStyle.Hieroglyphs, false);
             this.intros[0].AddPage(0, Alignment.TopRight, "Episode I\nThe Eye Of Osiris\n\nIn the writings of the Ancient World,\nlegend tells of Osiris, Egyptian God of the\nunderworld, possessed of power over life\nand death.\n\nMany have long since sought the mythical\nEye of Osiris, a priceless relic set with\na blood red stone, lost for thousands of\nyears. There are few who still believe it\nholds the key to immortality.");
             this.intros[0].AddPage(0, Alignment.TopRight, "\nDriven by legend and adventure, Lara Croft\njourneyed to Abydos, to the Osirid Temple,\nin search of the fabled jewel.\n\nArmed with her knowledge of the pharaohs,\nLara locates the entrance to the hidden\ncatacombs that lay undiscovered,\nbeneath the temple ruins...");
 
-            this.intros[1] = new SymbolSet(SymbolSet.SymbolStyle.Stripes, false);
+            this.intros[1] = new IntroPages(IntroPages.SymbolStyle.Stripes, false);
             this.intros[1].AddPage(1, Alignment.TopLeft, "Episode II\nThe Shadow Falls\n\nFollowing her failure in Abydos, Lara returned\nhome, vowing to retrieve the ancient Eye of\nOsiris from the mysterious men who seized it.\nHer only clue to their identity was the insignia\non the helicopter they fled in.\n\nLara discovered that the logo belonged to the\nOTS Consortium, a powerful investment group\nmade up of many of the world's wealthiest\nfinancial corporations.");
             this.intros[1].AddPage(2, Alignment.TopRight, "Further inquiry revealed the consortium's\nownership of an old industrial warehouse\ncomplex on the outskirts of Berne,\nSwitzerland. Lara's sources indicated that\nthis was the most likely location of the\nartefact she sought.\n\nDetermined to investigate,\nshe parachutes through the twilight\nto alight on the roof of the complex...");
 
-            this.intros[2] = new SymbolSet(SymbolSet.SymbolStyle.PlanetSymbols, true);
+            this.intros[2] = new IntroPages(IntroPages.SymbolStyle.PlanetSymbols, true);
             this.intros[2].AddPage(3, Alignment.TopLeft, "Episode III\nThe Last Midnight\n\nThe vault door slammed shut behind Lara,\nleaving her trapped in the flickering\ntorchlight of the hidden stairwell. Although\nshe had learned the origin of the thieves, she\nwas still in the dark. Their motives for\nremoving the ancient Eye of Osiris from its\nEgyptian resting place remained a mystery,\nbut it was becoming clear that behind the\npublic face of the OTS Consortium there\nlurked a dark and dangerous secret...");
 
-            this.intros[3] = new SymbolSet(SymbolSet.SymbolStyle.Hieroglyphs, true);
+            this.intros[3] = new IntroPages(IntroPages.SymbolStyle.Hieroglyphs, true);
             this.intros[3].AddPage(4, Alignment.TopLeft, "Following Their defeat in Switzerland, the\nremnants of the evil OTS cult have travelled\nonce again to Egypt. Seeking vengeance\nagainst famed adventurer Lara Croft, they\nhave violated the sacred Buried Temple of\nAnubis, ancient Protector of the spirits of\nthe dead.\n\nTheir plan remains a mystery, yet\nunbeknownst to them, they are being\nwatched...");
             this.intros[3].AddPage(5, Alignment.TopLeft, "Ok Lara, we've been monitoring the excavation\nfor five days. Mercenaries are arriving by the\ntruckload and the temple is now very heavily\nguarded. Whatever they're after this time,\nthey aren't taking any chances. We have\nevery reason to believe this could all be a\ntrap. I know that's a risk you're willing to\ntake, but just be careful. If you don't come\nout, I'm not coming in after you.\n\nHave a look around and see if you can work out\nwhat they're up to.");
 
             switch (this.episode)
             {
                 case 1:
-                    this.hint = new ControlHint(SymbolSet.SymbolStyle.Hieroglyphs, "LEVEL 3", "Beware of fire traps! They're dangerous but very\nsimple to avoid. Watch them carefully to find the\nbest approach to pass through.", true);
+                    this.hint = new LevelHint(IntroPages.SymbolStyle.Hieroglyphs, "LEVEL 3", "Beware of fire traps! They're dangerous but very\nsimple to avoid. Watch them carefully to find the\nbest approach to pass through.", true);
                     break;
                 case 2:
-                    this.hint = new ControlHint(SymbolSet.SymbolStyle.Stripes, "LEVEL 1: BRIEFING", "OK lara, your first move should be to disable the fire\nalarm system, that way you can use the fire escape doors\nto move between floors on the outside of the building.\n\nI can't find an external phone line on the blueprints, so\nyou'll have to deactivate it. You're looking for a\ncomputer terminal of some sort. Use it to switch off the\nfire escape alarms and make your way down to the next\nfloor. Good luck.", false);
+                    this.hint = new LevelHint(IntroPages.SymbolStyle.Stripes, "LEVEL 1: BRIEFING", "OK lara, your first move should be to disable the fire\nalarm system, that way you can use the fire escape doors\nto move between floors on the outside of the building.\n\nI can't find an external phone line on the blueprints, so\nyou'll have to deactivate it. You're looking for a\ncomputer terminal of some sort. Use it to switch off the\nfire escape alarms and make your way down to the next\nfloor. Good luck.", false);
                     break;
                 case 3:
-                    this.hint = new ControlHint(SymbolSet.SymbolStyle.PlanetSymbols, "LEVEL 1", "As she crept down the stairs, Lara realised that her\ncommunication link had been severed.\n\nLara was alone...", false);
+                    this.hint = new LevelHint(IntroPages.SymbolStyle.PlanetSymbols, "LEVEL 1", "As she crept down the stairs, Lara realised that her\ncommunication link had been severed.\n\nLara was alone...", false);
                     break;
                 case 4:
-                    this.hint = new ControlHint(SymbolSet.SymbolStyle.Hieroglyphs, "LEVEL 1", "Player must reach the level 1 exit.", false);
+                    this.hint = new LevelHint(IntroPages.SymbolStyle.Hieroglyphs, "LEVEL 1", "Player must reach the level 1 exit.", false);
                     break;
             }
 
@@ -162,7 +162,7 @@ namespace App.Menus
                     {
                         this.FadeOut();
                     }
-                    else if (this.intros[this.episode - 1].IsShuffled && this.current != this.intros[this.episode - 1].Codes.Count)
+                    else if (this.intros[this.episode - 1].IsSkippable && this.current != this.intros[this.episode - 1].Pictures.Count)
                     {
                         if (Input.WasPressed(PlayerAction.Step) || Input.Mouse.IsPressed(MouseButton.Right))
                         {
@@ -210,10 +210,10 @@ namespace App.Menus
             }
             else
             {
-                Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.intros[this.episode - 1].Labels[this.current], new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 223 : 494, 61), this.intros[this.episode - 1].Items[this.current]);
+                Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, this.intros[this.episode - 1].Texts[this.current], new Vector2(this.intros[this.episode - 1].Alignments[this.current] == Alignment.TopLeft ? 223 : 494, 61), this.intros[this.episode - 1].Alignments[this.current]);
                 if (this.canContinue)
                 {
-                    Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, "Press SELECT to continue" + (this.intros[this.episode - 1].IsShuffled ? " or GREEN to skip" : ""), new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 223 : 495, 463), this.intros[this.episode - 1].Items[this.current]);
+                    Fonts.DrawText(this.spriteBatch, TextRenderer.TextStyle.Intro, "Press SELECT to continue" + (this.intros[this.episode - 1].IsSkippable ? " or GREEN to skip" : ""), new Vector2(this.intros[this.episode - 1].Alignments[this.current] == Alignment.TopLeft ? 223 : 495, 463), this.intros[this.episode - 1].Alignments[this.current]);
                 }
 
                 if (this.fadeState == FadeState.In)
@@ -223,7 +223,7 @@ namespace App.Menus
 
                 this.DrawLine(this.spriteBatch, 392);
 
-                SpriteBatchExtensions.DrawTexture(this.spriteBatch, this.side.GetFrame(this.intros[this.episode - 1].Codes[this.current]), new Vector2(this.intros[this.episode - 1].Items[this.current] == Alignment.TopLeft ? 95 : 511, 0), SpriteEffects.None, null, null, 1, 0);
+                SpriteBatchExtensions.DrawTexture(this.spriteBatch, this.side.GetFrame(this.intros[this.episode - 1].Pictures[this.current]), new Vector2(this.intros[this.episode - 1].Alignments[this.current] == Alignment.TopLeft ? 95 : 511, 0), SpriteEffects.None, null, null, 1, 0);
 
                 if (this.fadeState != FadeState.None)
                 {
