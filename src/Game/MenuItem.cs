@@ -17,7 +17,7 @@ namespace Game
 
         public MenuItem(MenuOption option, string label, Action action = null)
         {
-            SetAlignment(option);
+            SetOption(option);
             text = label;
             onPress = action;
         }
@@ -27,27 +27,27 @@ namespace Game
             get { return onPress != null; }
         }
 
-        public MenuOption Alignment
+        public MenuOption Option
         {
-            get { return alignment; }
+            get { return option; }
         }
-        private void SetAlignment(MenuOption value)
+        private void SetOption(MenuOption value)
         {
-            alignment = value;
-        }
-
-        public void SetInverted(bool inverted)
-        {
-            SetSelected(!inverted);
+            option = value;
         }
 
-        public bool Selected
+        public void SetVisible(bool visible)
         {
-            get { return selected; }
+            SetHidden(!visible);
         }
-        private void SetSelected(bool value)
+
+        public bool Hidden
         {
-            selected = value;
+            get { return hidden; }
+        }
+        private void SetHidden(bool value)
+        {
+            hidden = value;
         }
 
         public virtual void Select()
@@ -90,11 +90,11 @@ namespace Game
 
         protected Action onPress;
 
-        private MenuOption alignment;
+        private MenuOption option;
 
         private string text;
 
-        private bool selected;
+        private bool hidden;
     }
 
     internal class ToggleMenuItem : MenuItem

@@ -83,7 +83,7 @@ abstract class MenuScreen
     {
         foreach (MenuItem item in items)
         {
-            if (item.Alignment == action)
+            if (item.Option == action)
             {
                 T t = item as T;
                 if (t != null)
@@ -105,7 +105,7 @@ abstract class MenuScreen
     {
         if (result != -1)
         {
-            if (ItemAt(result).HasAction && ItemAt(result).Alignment == action)
+            if (ItemAt(result).HasAction && ItemAt(result).Option == action)
             {
                 return true;
             }
@@ -123,7 +123,7 @@ abstract class MenuScreen
         {
             return MenuOption.None;
         }
-        return ItemAt(result).Alignment;
+        return ItemAt(result).Option;
     }
 
     /// <summary>
@@ -135,9 +135,9 @@ abstract class MenuScreen
     {
         foreach (MenuItem item in items)
         {
-            if (item.Alignment == action)
+            if (item.Option == action)
             {
-                item.SetInverted(visible);
+                item.SetVisible(visible);
             }
         }
     }
@@ -170,7 +170,7 @@ abstract class MenuScreen
         var count = 0;
         for (int i = 0; i < items.Count; i++)
         {
-            if (!items[i].Selected)
+            if (!items[i].Hidden)
                 count++;
         }
         if (result < count - 1)
@@ -185,7 +185,7 @@ abstract class MenuScreen
         var t = 0;
         for (int i = 0; i < items.Count; i++)
         {
-            if (!items[i].Selected)
+            if (!items[i].Hidden)
             {
                 if (t == result)
                 {
@@ -208,7 +208,7 @@ abstract class MenuScreen
         var count = 0;
         for (int i = 0; i < items.Count; i++)
         {
-            if (!items[i].Selected)
+            if (!items[i].Hidden)
                 count++;
         }
         if (result > 0)
@@ -223,7 +223,7 @@ abstract class MenuScreen
         var t = 0;
         for (int i = 0; i < items.Count; i++)
         {
-            if (!items[i].Selected)
+            if (!items[i].Hidden)
             {
                 if (t == result)
                 {
@@ -263,7 +263,7 @@ abstract class MenuScreen
         result = -1;
         for (int i = 0; ItemAt(i) != null; i++)
         {
-            if (ItemAt(i).Alignment == action)
+            if (ItemAt(i).Option == action)
             {
                 if (ItemAt(i).HasAction)
                 {
@@ -282,7 +282,7 @@ abstract class MenuScreen
     {
         foreach (MenuItem item in items)
         {
-            if (!item.Selected && index-- == 0)
+            if (!item.Hidden && index-- == 0)
             {
                 return item;
             }
@@ -298,7 +298,7 @@ abstract class MenuScreen
             int t = 0;
             for (int i = 0; i < items.Count; i++)
             {
-                if (!items[i].Selected)
+                if (!items[i].Hidden)
                 {
                     if (items[i].HasAction && Input.Mouse.Position.Y > MenuManager.StartPosition.Y + t * 37 && Input.Mouse.Position.Y < MenuManager.StartPosition.Y + (t + 1) * 37)
                     {
@@ -327,7 +327,7 @@ abstract class MenuScreen
             int t = 0;
             for (int i = 0; i < items.Count; i++)
             {
-                if (!items[i].Selected)
+                if (!items[i].Hidden)
                 {
                     if (t == result)
                     {
@@ -382,7 +382,7 @@ abstract class MenuScreen
         int t = 0;
         for (int i = 0; i < items.Count; i++)
         {
-            if (!items[i].Selected)
+            if (!items[i].Hidden)
             {
                 MenuItem option = items[i];
                 option.DrawItem(spriteBatch, sprite?.GetFrame(t), MenuManager.StartPosition.Y + t * 37, t == result);

@@ -37,7 +37,7 @@ namespace App.Menus
       return reading;
     }
 
-    protected override void ApplyBinding() => Game.GameSettings.gamepad[Game.Input.ParseAction(Alignment)] = currentGamepadButton;
+    protected override void ApplyBinding() => Game.GameSettings.gamepad[Game.Input.ParseAction(Option)] = currentGamepadButton;
 
     protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetButtonLabel(spriteBatch, top);
 

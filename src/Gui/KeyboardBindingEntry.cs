@@ -51,7 +51,7 @@ namespace App.Menus
       return reading;
     }
 
-    protected override void ApplyBinding() => Game.GameSettings.keyboard[Game.Input.ParseAction(Alignment)] = currentKey;
+    protected override void ApplyBinding() => Game.GameSettings.keyboard[Game.Input.ParseAction(Option)] = currentKey;
 
     protected override string GetLabel(SpriteBatch spriteBatch, int top) => GetKeyLabel(spriteBatch, top);
 

@@ -272,7 +272,7 @@ public class EpisodeTests
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(Ground)));
             Die(game, level.GetWorld());
-            Assert.True(Page.FindItem<MenuItem>(MenuOption.Load).Selected);
+            Assert.True(Page.FindItem<MenuItem>(MenuOption.Load).Hidden);
             Choose(MenuOption.Restart);
             Load();
             Assert.IsType<IntroScreen>(Screen);
@@ -295,7 +295,7 @@ public class EpisodeTests
             Hold(Keys.Up, 3);
             Hold(Keys.Right, 10);
             Die(game, level.GetWorld());
-            Assert.False(Page.FindItem<MenuItem>(MenuOption.Load).Selected);
+            Assert.False(Page.FindItem<MenuItem>(MenuOption.Load).Hidden);
             Choose(MenuOption.Load);
             Assert.False(game.MenuSystem.GetInGame());
             Assert.Equal(saved, level.GetWorld().TilePosition());
