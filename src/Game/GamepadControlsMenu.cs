@@ -57,24 +57,24 @@ namespace Game
             engine.MenuSystem.SetPopup(GetButtonBinding(action));
         }
 
-        public override void AdjustLeft()
+        public override void AdjustRight()
         {
             if (this.IsItemSelected(MenuOption.BtnMove))
             {
                 ControlStick(true);
                 return;
             }
-            base.AdjustLeft();
+            base.AdjustRight();
         }
 
-        public override void AdjustRight()
+        public override void AdjustLeft()
         {
             if (this.IsItemSelected(MenuOption.BtnMove))
             {
                 ControlStick(false);
                 return;
             }
-            base.AdjustRight();
+            base.AdjustLeft();
         }
     }
 }

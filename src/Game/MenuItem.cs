@@ -58,12 +58,12 @@ namespace Game
             }
         }
 
-        public virtual void Deselect()
+        public virtual void AdjustRight()
         {
 
         }
 
-        public virtual void Alternate()
+        public virtual void AdjustLeft()
         {
 
         }
@@ -128,7 +128,7 @@ namespace Game
             base.Select();
         }
 
-        public override void Alternate()
+        public override void AdjustLeft()
         {
             Toggle();
         }
@@ -171,7 +171,7 @@ namespace Game
             base.Select();
         }
 
-        public override void Alternate()
+        public override void AdjustLeft()
         {
             Retreat();
         }

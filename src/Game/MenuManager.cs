@@ -224,9 +224,9 @@ namespace Game
         if (current.SelectionChanged())
           showGliphs = true;
         if (Input.IsRightPressed())
-          current.AdjustLeft();
-        if (Input.IsLeftPressed())
           current.AdjustRight();
+        if (Input.IsLeftPressed())
+          current.AdjustLeft();
       }
     }
 

@@ -340,24 +340,24 @@ abstract class MenuScreen
     }
 
     /// <summary>
-    /// Handles MoveRight input
-    /// </summary>
-    public virtual void AdjustRight()
-    {
-        if (result != -1)
-        {
-            ItemAt(result).Alternate();
-        }
-    }
-
-    /// <summary>
     /// Handles MoveLeft input
     /// </summary>
     public virtual void AdjustLeft()
     {
         if (result != -1)
         {
-            ItemAt(result).Deselect();
+            ItemAt(result).AdjustLeft();
+        }
+    }
+
+    /// <summary>
+    /// Handles MoveRight input
+    /// </summary>
+    public virtual void AdjustRight()
+    {
+        if (result != -1)
+        {
+            ItemAt(result).AdjustRight();
         }
     }
 

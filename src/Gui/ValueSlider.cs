@@ -57,13 +57,13 @@ namespace Game
       SetValue((Percentage) value);
     }
 
-    public override void Deselect()
+    public override void AdjustRight()
     {
       SetValue((Percentage) ((int) GetValue() + 10));
       onDrag?.Invoke();
     }
 
-    public override void Alternate()
+    public override void AdjustLeft()
     {
       SetValue((Percentage) ((int) GetValue() - 10));
       onDrag?.Invoke();

@@ -46,7 +46,7 @@ class DisplayOptionsMenu : MenuScreen
         engine.MenuSystem.RefreshGlyphs();
     }
 
-    public override void AdjustLeft()
+    public override void AdjustRight()
     {
         if (this.IsItemSelected(MenuOption.Fullscreen))
         {
@@ -58,10 +58,10 @@ class DisplayOptionsMenu : MenuScreen
             MenuSelect(true);
             return;
         }
-        base.AdjustLeft();
+        base.AdjustRight();
     }
 
-    public override void AdjustRight()
+    public override void AdjustLeft()
     {
         if (this.IsItemSelected(MenuOption.Fullscreen))
         {
@@ -73,6 +73,6 @@ class DisplayOptionsMenu : MenuScreen
             MenuSelect(false);
             return;
         }
-        base.AdjustRight();
+        base.AdjustLeft();
     }
 }
