@@ -10,7 +10,7 @@ namespace Game
         protected SpriteBatch spriteBatch;
 
         protected Thread backgroundThread;
-        public bool IsActive { get; private set; }
+        public bool IsLoading { get; private set; }
 
         public GameScreen(MainGame engine)
             : base(engine.GraphicsDevice, DisplayWindow.Width, DisplayWindow.Height)
@@ -23,7 +23,7 @@ namespace Game
         protected virtual void RunBackgroundLoop()
         {
             this.engine.ShowBlackScreen();
-            this.IsActive = false;
+            this.IsLoading = false;
         }
 
         public virtual void Initialize()
@@ -33,7 +33,7 @@ namespace Game
             {
                 IsBackground = true,
             };
-            this.IsActive = true;
+            this.IsLoading = true;
             this.backgroundThread.Start();
         }
 

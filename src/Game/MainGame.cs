@@ -175,7 +175,7 @@ namespace Game
 
             blackScreen.Darken();
 
-            if (screen.IsActive || isLoading)
+            if (screen.IsLoading || isLoading)
             {
                 loadingScreen.Update();
             }
@@ -197,7 +197,7 @@ namespace Game
         {
             Vector2 position = GameSettings.IsFullscreen() ? new Vector2(DisplayWindow.SystemResolution.Width / 2 - GameSettings.ScaleToPixels(DisplayWindow.Width) / 2, DisplayWindow.SystemResolution.Height / 2 - GameSettings.ScaleToPixels(DisplayWindow.Height) / 2) : Vector2.Zero;
 
-            if (screen.IsActive || isLoading)
+            if (screen.IsLoading || isLoading)
             {
                 if (blackScreen.IsFading())
                 {

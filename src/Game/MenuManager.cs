@@ -12,7 +12,7 @@ namespace Game
     private bool _inGame;
     private MenuScreen current;
     private Dictionary<MenuPage, MenuScreen> menu;
-    private IInitializable popup;
+    private IPopup popup;
     private Rectangle frame;
     private Texture2D frameIngame;
     private Vector2 ingameOffset;
@@ -73,7 +73,7 @@ namespace Game
 
     private void ToggleGlyphs() => showGliphs = !showGliphs;
 
-    public void SetPopup(IInitializable dialog)
+    public void SetPopup(IPopup dialog)
     {
       popup = dialog;
     }
@@ -186,8 +186,8 @@ namespace Game
       timerGliphs?.Update();
       if (popup != null)
       {
-        popup.Initialize();
-        if (popup.IsActive())
+        popup.Update();
+        if (popup.IsClosed())
         {
           popup = null;
           return;

@@ -4,12 +4,12 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Game
 {
-  internal abstract class BindingEntry : MenuItem, IInitializable
+  internal abstract class BindingEntry : MenuItem, IPopup
   {
     protected bool reading;
     private bool _closed;
 
-    public bool IsActive()
+    public bool IsClosed()
     {
       bool closed = _closed;
       _closed = false;
@@ -31,7 +31,7 @@ namespace Game
     {
     }
 
-    public void Initialize()
+    public void Update()
     {
       if (CaptureInput())
         return;
@@ -52,6 +52,6 @@ namespace Game
     {
     }
 
-    void IInitializable.Draw(SpriteBatch spriteBatch) => DrawOverlay(spriteBatch);
+    void IPopup.Draw(SpriteBatch spriteBatch) => DrawOverlay(spriteBatch);
   }
 }

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Game
 {
-  public class HelpDialog : IInitializable
+  public class HelpDialog : IPopup
   {
     private List<string> titles;
     private List<string> messages;
@@ -12,7 +12,7 @@ namespace Game
     private bool _closed;
     private AnimatedSprite walls;
 
-    public bool IsActive()
+    public bool IsClosed()
     {
       bool closed = _closed;
       _closed = false;
@@ -42,7 +42,7 @@ namespace Game
       messages.Add(message);
     }
 
-    public void Initialize()
+    public void Update()
     {
       if (page < messages.Count - 1 && Input.IsRightPressed())
         ++page;

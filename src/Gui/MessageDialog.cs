@@ -3,7 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Game
 {
-  internal class MessageDialog : IInitializable
+  internal class MessageDialog : IPopup
   {
     private MenuOption name;
     private string message;
@@ -11,7 +11,7 @@ namespace Game
     private Rectangle frame;
     private bool _closed;
 
-    public bool IsActive()
+    public bool IsClosed()
     {
       bool closed = _closed;
       _closed = false;
@@ -28,7 +28,7 @@ namespace Game
       frame = new Rectangle();
     }
 
-    public void Initialize()
+    public void Update()
     {
       if (Input.IsCancelPressed() || Input.IsConfirmPressed(frame.Contains(Input.Mouse.Position)))
         SetClosed(true);

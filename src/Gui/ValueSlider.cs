@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework.Input;
 
 namespace Game
 {
-  internal class ValueSlider : MenuItem, IInitializable
+  internal class ValueSlider : MenuItem, IPopup
   {
     private Action onDrag;
     private Percentage percentage;
@@ -16,7 +16,7 @@ namespace Game
 
     private void SetValue(Percentage value) => percentage = value;
 
-    public bool IsActive()
+    public bool IsClosed()
     {
       bool closed = _closed;
       _closed = false;
@@ -37,7 +37,7 @@ namespace Game
       onPress?.Invoke();
     }
 
-    public void Initialize()
+    public void Update()
     {
       if (Input.Mouse.IsReleased(MouseButton.Left))
       {
@@ -81,6 +81,6 @@ namespace Game
     {
     }
 
-    void IInitializable.Draw(SpriteBatch spriteBatch) => DrawOverlay(spriteBatch);
+    void IPopup.Draw(SpriteBatch spriteBatch) => DrawOverlay(spriteBatch);
   }
 }

@@ -156,11 +156,11 @@ static class GameHost
 
     public static GameScreen Screen => Get<GameScreen>(game, "screen");
 
-    public static bool Loading => Screen.IsActive || Get<bool>(game, "isLoading");
+    public static bool Loading => Screen.IsLoading || Get<bool>(game, "isLoading");
 
     public static MenuScreen Page => Get<MenuScreen>(game.MenuSystem, "current");
 
-    public static IInitializable Popup => Get<IInitializable>(game.MenuSystem, "popup");
+    public static IPopup Popup => Get<IPopup>(game.MenuSystem, "popup");
 
     /// <summary>Back to the main menu with the default settings, as after a first start.</summary>
     public static void MainMenu()

@@ -2,10 +2,10 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Game
 {
-    public interface IInitializable
+    public interface IPopup
     {
-        bool IsActive();
-        void Initialize();
+        bool IsClosed();
+        void Update();
         void Draw(SpriteBatch spriteBatch);
     }
 }
