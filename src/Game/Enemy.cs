@@ -146,7 +146,7 @@ namespace Game
             {
                 if (isDangerous)
                 {
-                    state.GetWorld().TakeDamage(strength);
+                    state.GetPlayer().TakeDamage(strength);
                 }
 
                 return true;

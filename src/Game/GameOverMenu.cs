@@ -23,7 +23,7 @@ class GameOverMenu : MenuScreen
     private void LoadSaveGame()
     {
         engine.MenuSystem.HideMenu();
-        engine.CompleteLevel();
+        engine.RestoreSavedGame();
     }
 
     private void RestartLevel()

@@ -47,7 +47,7 @@ namespace Game
             timerMessage.Start();
         }
 
-        public void ReleasePrompts()
+        public void Update()
         {
             pressAction.Advance();
             pressDown.Advance();

@@ -428,7 +428,7 @@ namespace Game
                         foreach (Entity entity in this.entities) {
                             MovingPlatform elevator = entity as MovingPlatform;
                             if (elevator != null) {
-                                elevator.Nudge(this, player);
+                                elevator.CallDown(this, player);
                             }
                         }
                     }
@@ -551,8 +551,8 @@ namespace Game
             foreach (Sprite sprite in this.tiles) {
                 sprite?.Reset();
             }
-            TriggerTile(screen.GetWorld().TilePosition(), screen.GetWorld());
-            UseBackgroundTile(screen.GetWorld().NextTilePosition(), screen.GetWorld());
+            TriggerTile(screen.GetPlayer().TilePosition(), screen.GetPlayer());
+            UseBackgroundTile(screen.GetPlayer().NextTilePosition(), screen.GetPlayer());
         }
 
         public void DrawLevel(SpriteBatch spriteBatch, Player player) {

@@ -154,7 +154,7 @@ namespace Game
             Fade(new IntroScreen(this, (screen as DungeonScreen).GetFloorIndex(), true));
         }
 
-        public void CompleteLevel()
+        public void RestoreSavedGame()
         {
             (screen as DungeonScreen).ResetGame();
            

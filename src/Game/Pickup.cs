@@ -31,9 +31,9 @@ namespace Game
         {
             if (base.HandleCollision(state, hitbox))
             {
-                if (!state.GetWorld().IsCrouching())
+                if (!state.GetPlayer().IsCrouching())
                 {
-                    state.GetWorld().ApplyActionFlag(Player.PlayerAction.Down);
+                    state.GetPlayer().ApplyActionFlag(Player.PlayerAction.Down);
                 }
 
                 return true;

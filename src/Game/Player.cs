@@ -22,7 +22,7 @@ namespace Game {
 		PlayerState idle, turn, run, fall, climb, jumpUp, jump, crouch, shoot, step, ride, shimmy, death;
 		const int speed = 8;
 
-		PlayerAction FocusTypeAction {
+		PlayerAction PromptAction {
 			get;
 			set;
 		}
@@ -38,7 +38,7 @@ namespace Game {
 		}
 
 		public PlayerAction GetAction() {
-			return FocusTypeAction;
+			return PromptAction;
 		}
 
 		public Facing GetFacing() {
@@ -97,7 +97,7 @@ namespace Game {
 
 		bool menuOnDelay = false;
 
-		public bool IsPushed() {
+		public bool IsGameOver() {
 			return menuOnDelay;
 		}
 
@@ -171,7 +171,7 @@ namespace Game {
 		}
 
 		public void ApplyActionFlag(PlayerAction action) {
-			FocusTypeAction = action;
+			PromptAction = action;
 		}
 
 		public void SetHealth(int number) {
@@ -239,14 +239,14 @@ namespace Game {
 			return false;
 		}
 
-		public void BeginDescend() {
-			ChangeState(ride);
-			(ride as RideState).MoveDown();
-		}
-
 		public void BeginAscend() {
 			ChangeState(ride);
 			(ride as RideState).MoveUp();
+		}
+
+		public void BeginDescend() {
+			ChangeState(ride);
+			(ride as RideState).MoveDown();
 		}
 
 		public void HaltElevator() {
@@ -777,11 +777,11 @@ namespace Game {
 
 			int speed;
 
-			public void MoveDown() {
+			public void MoveUp() {
 				speed = -4;
 			}
 
-			public void MoveUp() {
+			public void MoveDown() {
 				speed = 4;
 			}
 

@@ -2,43 +2,43 @@ using Microsoft.Xna.Framework;
 
 namespace Game
 {
-    internal class MapCell
+    internal class SaveState
     {
-        public MapCell(Point location, Percentage progress, Point target)
+        public SaveState(Point position, Percentage health, Point room)
         {
-            SetLocation(location);
-            SetProgress(progress);
-            SetTarget(target);
+            SetPosition(position);
+            SetHealth(health);
+            SetRoom(room);
         }
 
-        public Point Location()
+        public Point Position()
         {
-            return location;
+            return position;
         }
-        private void SetLocation(Point value)
+        private void SetPosition(Point value)
         {
-            location = value;
+            position = value;
         }
-        public Percentage Progress()
+        public Percentage Health()
         {
-            return progress;
+            return health;
         }
-        private void SetProgress(Percentage value)
+        private void SetHealth(Percentage value)
         {
-            progress = value;
+            health = value;
         }
-        public Point Target()
+        public Point Room()
         {
-            return target;
+            return room;
         }
-        private void SetTarget(Point value)
+        private void SetRoom(Point value)
         {
-            target = value;
+            room = value;
         }
 
 
-        private Point location;
-        private Percentage progress;
-        private Point target;
+        private Point position;
+        private Percentage health;
+        private Point room;
     }
 }

@@ -25,7 +25,7 @@ namespace App.Menus
         /// <summary>
         /// Spieler wird eingelesen und nutzbar gemacht
         /// </summary>
-        public Game.Player GetWorld() { return _Player; }
+        public Game.Player GetPlayer() { return _Player; }
         private void SetPlayer(Game.Player value) { _Player = value; }
 
         /// <summary>
@@ -69,14 +69,14 @@ namespace App.Menus
         /// <summary>
         /// Information des Spielstandes
         /// </summary>
-        private Game.MapCell save;
+        private Game.SaveState save;
 
         /// <summary>
         /// Speicher erstellt einen Spielstand
         /// </summary>
         public void SaveGame()
         {
-            save = new Game.MapCell(GetWorld().TilePosition(), GetWorld().GetHealth(), currentRoomIndex);
+            save = new Game.SaveState(GetPlayer().TilePosition(), GetPlayer().GetHealth(), currentRoomIndex);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace App.Menus
         public void MoveUp()
         {
             currentRoomIndex.Y--;
-            GetWorld().SetY(384);
+            GetPlayer().SetY(384);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace App.Menus
         public void MoveDown()
         {
             currentRoomIndex.Y++;
-            GetWorld().SetY(128);
+            GetPlayer().SetY(128);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace App.Menus
         public void MoveLeft()
         {
             currentRoomIndex.X--;
-            GetWorld().SetX(575);
+            GetPlayer().SetX(575);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace App.Menus
         public void MoveRight()
         {
             currentRoomIndex.X++;
-            GetWorld().SetX(12);
+            GetPlayer().SetX(12);
         }
 
         /// <summary>
@@ -183,8 +183,8 @@ namespace App.Menus
                     Game.Level.SpawnMarker state = (Game.Level.SpawnMarker)reader.ReadByte();
                     switch (state)
                     {
-                        case Game.Level.SpawnMarker.PLAYER: GetWorld().PlaceAt(reader.ReadByte(), reader.ReadByte()); break;
-                        case Game.Level.SpawnMarker.PLAYER_RIGHT: GetWorld().PlaceAt(reader.ReadByte(), reader.ReadByte()); GetWorld().FaceRight(); break;
+                        case Game.Level.SpawnMarker.PLAYER: GetPlayer().PlaceAt(reader.ReadByte(), reader.ReadByte()); break;
+                        case Game.Level.SpawnMarker.PLAYER_RIGHT: GetPlayer().PlaceAt(reader.ReadByte(), reader.ReadByte()); GetPlayer().FaceRight(); break;
                         case Game.Level.SpawnMarker.FLOOR:
                             if(rooms_f != null)
                             {
@@ -243,9 +243,9 @@ namespace App.Menus
 
             if(save != null)
             {
-                GetWorld().PlaceAt(save.Location().X, save.Location().Y);
-                GetWorld().SetHealth(save.Progress());
-                currentRoomIndex = save.Target();
+                GetPlayer().PlaceAt(save.Position().X, save.Position().Y);
+                GetPlayer().SetHealth(save.Health());
+                currentRoomIndex = save.Room();
                 GetCurrentRoom().RemoveSavePoints();
             }
         }
@@ -293,10 +293,10 @@ namespace App.Menus
                 engine.MenuSystem.Update();
                 return;
             }
-            GetHud().ReleasePrompts();
-            GetWorld().Update(this);
+            GetHud().Update();
+            GetPlayer().Update(this);
             GetCurrentRoom().UpdateEntities(this);
-            if (GetWorld().IsPushed())
+            if (GetPlayer().IsGameOver())
             {
                 engine.MenuSystem.ShowGameOver(save != null);
             }
@@ -318,8 +318,8 @@ namespace App.Menus
             GraphicsDevice.SetRenderTarget(this);
             GraphicsDevice.Clear(Color.Black);
             spriteBatch.Begin(SpriteSortMode.Deferred, null, SamplerState.PointClamp, null, null);
-            GetCurrentRoom().DrawLevel(spriteBatch, GetWorld());
-            GetHud().DrawOverlay(spriteBatch, GetWorld());
+            GetCurrentRoom().DrawLevel(spriteBatch, GetPlayer());
+            GetHud().DrawOverlay(spriteBatch, GetPlayer());
             engine.MenuSystem.DrawIngame(spriteBatch);
             spriteBatch.End();
             GraphicsDevice.SetRenderTarget(null);

@@ -125,7 +125,7 @@ public class EpisodeTests
             Load();
             var level = (DungeonScreen)Screen;
             Down(Keys.Right);
-            Until(() => level.GetWorld().GetAction() == Player.PlayerAction.Down, 50);
+            Until(() => level.GetPlayer().GetAction() == Player.PlayerAction.Down, 50);
             Down();
             Hold(Keys.Down, 3);
             Assert.NotEqual("", Get<string>(level.GetHud(), "message"));
@@ -144,7 +144,7 @@ public class EpisodeTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ground))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ground))).GetPlayer();
             Assert.False(game.IsMouseVisible);
             Press(Keys.Escape);
             Assert.True(game.MenuSystem.GetInGame());
@@ -271,7 +271,7 @@ public class EpisodeTests
         Run(game =>
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(Ground)));
-            Die(game, level.GetWorld());
+            Die(game, level.GetPlayer());
             Assert.True(Page.FindItem<MenuItem>(MenuOption.Load).Hidden);
             Choose(MenuOption.Restart);
             Load();
@@ -287,19 +287,19 @@ public class EpisodeTests
         {
             DungeonScreen level = Level(Floor(1, 3, true, Room(Ground, 14, 3, 3)));
             Down(Keys.Right);
-            Until(() => level.GetWorld().GetAction() == Player.PlayerAction.Down, 30);
+            Until(() => level.GetPlayer().GetAction() == Player.PlayerAction.Down, 30);
             Down();
             Hold(Keys.Down, 3);
             Assert.Equal("Save crystal - the game has been saved", Get<string>(level.GetHud(), "message"));
-            Point saved = level.GetWorld().TilePosition();
+            Point saved = level.GetPlayer().TilePosition();
             Hold(Keys.Up, 3);
             Hold(Keys.Right, 10);
-            Die(game, level.GetWorld());
+            Die(game, level.GetPlayer());
             Assert.False(Page.FindItem<MenuItem>(MenuOption.Load).Hidden);
             Choose(MenuOption.Load);
             Assert.False(game.MenuSystem.GetInGame());
-            Assert.Equal(saved, level.GetWorld().TilePosition());
-            Assert.Equal(100, (int)level.GetWorld().GetHealth());
+            Assert.Equal(saved, level.GetPlayer().TilePosition());
+            Assert.Equal(100, (int)level.GetPlayer().GetHealth());
             Assert.Empty(Get<List<Entity>>(level.GetCurrentRoom(), "entities"));
         });
     }
@@ -310,7 +310,7 @@ public class EpisodeTests
         Run(game =>
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(Ground)));
-            Die(game, level.GetWorld());
+            Die(game, level.GetPlayer());
             Choose(MenuOption.Back);
             Load();
             Assert.IsType<MainMenu>(Page);

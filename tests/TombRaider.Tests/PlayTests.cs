@@ -21,7 +21,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ground))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ground))).GetPlayer();
             Hold(Keys.Right, 5);
             Assert.Equal(146 + 4 * 8, Position(lara).X);
             Hold(Keys.Left, 10);
@@ -53,7 +53,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(6, 2, true, Room(Ledge))).GetWorld();
+            Player lara = Level(Floor(6, 2, true, Room(Ledge))).GetPlayer();
             for (int i = 0; i < 3; i++)
             {
                 Hold(Keys.W, 1);
@@ -69,7 +69,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(6, 3, true, Room(Ground))).GetWorld();
+            Player lara = Level(Floor(6, 3, true, Room(Ground))).GetPlayer();
             Hold(Keys.Down, 1);
             Frames(3);
             Assert.True(lara.IsCrouching());
@@ -90,7 +90,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(".......... .......... .......... #___h____#"))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(".......... .......... .......... #___h____#"))).GetPlayer();
             Hold(Keys.Right, 10);
             Assert.Equal(3, lara.TilePosition().X);
             Hold(Keys.Down, 1);
@@ -110,7 +110,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(3, 3, true, Room(Ledge))).GetWorld();
+            Player lara = Level(Floor(3, 3, true, Room(Ledge))).GetPlayer();
             Hold(Keys.Up, 1);
             Until(() => Idle(lara));
             Assert.Equal(new Point(4, 2), lara.TilePosition());
@@ -127,7 +127,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ledge))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ledge))).GetPlayer();
             Hold(Keys.Up, 1);
             float top = 384;
             Until(() =>
@@ -145,7 +145,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ground, 41, 2, 3, 0, 41, 3, 3, 0))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ground, 41, 2, 3, 0, 41, 3, 3, 0))).GetPlayer();
             Hold(Keys.Up, 1);
             Assert.False(Idle(lara));
             Hold(Keys.Right, 20);
@@ -162,7 +162,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(6, 2, true, Room(Ledge))).GetWorld();
+            Player lara = Level(Floor(6, 2, true, Room(Ledge))).GetPlayer();
             Hold(Keys.Right, 8);
             Until(() => lara.IsAirborne());
             Until(() => Idle(lara));
@@ -179,7 +179,7 @@ public class PlayTests
             Level first = level.GetCurrentRoom();
             Hold(Keys.Right, 15);
             Assert.NotSame(first, level.GetCurrentRoom());
-            Assert.True(Position(level.GetWorld()).X < 100);
+            Assert.True(Position(level.GetPlayer()).X < 100);
             Hold(Keys.Left, 20);
             Assert.Same(first, level.GetCurrentRoom());
         });
@@ -191,7 +191,7 @@ public class PlayTests
         Run(game =>
         {
             DungeonScreen level = Level(Floor(5, 3, true, Room(Ground, 15, 5, 3, 19, 7, 3)));
-            Player lara = level.GetWorld();
+            Player lara = level.GetPlayer();
             Frames();
             Assert.Equal(Player.PlayerAction.Action, lara.GetAction());
             Hold(Keys.Q, 1);
@@ -221,7 +221,7 @@ public class PlayTests
         {
             DungeonScreen level = Level(Floor(1, 3, true, Room(Ground, (byte)item, 3, 3)));
             Down(Keys.Right);
-            Until(() => level.GetWorld().GetAction() == Player.PlayerAction.Down, 30);
+            Until(() => level.GetPlayer().GetAction() == Player.PlayerAction.Down, 30);
             Down();
             Frames();
             Hold(Keys.Down, 1);
@@ -239,10 +239,10 @@ public class PlayTests
         Run(game =>
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(Ground, 13, 2, 3)));
-            level.GetWorld().SetHealth(50);
+            level.GetPlayer().SetHealth(50);
             Hold(Keys.Down, 1);
             Frames(3);
-            Assert.Equal(75, (int)level.GetWorld().GetHealth());
+            Assert.Equal(75, (int)level.GetPlayer().GetHealth());
             Assert.Equal("Small medipak", Message(level));
         });
     }
@@ -253,7 +253,7 @@ public class PlayTests
         Run(game =>
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(".......... .......... .......... #____d___#", 17, 3, 3, 5, 3, 1)));
-            Player lara = level.GetWorld();
+            Player lara = level.GetPlayer();
             Hold(Keys.Right, 20);
             Assert.True(lara.TilePosition().X < 5);
             lara.PlaceAt(2, 3);
@@ -271,7 +271,7 @@ public class PlayTests
         Run(game =>
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(".......... .......... .......... #____d___#", 16, 3, 3, 5, 3)));
-            Player lara = level.GetWorld();
+            Player lara = level.GetPlayer();
             Hold(Keys.Right, 4);
             Assert.Equal(3, lara.TilePosition().X);
             Frames(10);
@@ -287,10 +287,10 @@ public class PlayTests
         {
             DungeonScreen level = Level(Floor(5, 2, true, Room(".......... .......... ....bbb... #________#")));
             Frames(10);
-            Assert.Equal(256, Position(level.GetWorld()).Y);
-            Until(() => level.GetWorld().IsAirborne(), 20);
-            Until(() => Idle(level.GetWorld()));
-            Assert.Equal(384, Position(level.GetWorld()).Y);
+            Assert.Equal(256, Position(level.GetPlayer()).Y);
+            Until(() => level.GetPlayer().IsAirborne(), 20);
+            Until(() => Idle(level.GetPlayer()));
+            Assert.Equal(384, Position(level.GetPlayer()).Y);
             Assert.False(level.GetCurrentRoom().IsBlocked(new Point(5, 2)));
         });
     }
@@ -328,7 +328,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ground, Enemy(type, 2, walks)))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ground, Enemy(type, 2, walks)))).GetPlayer();
             Until(() => (int)lara.GetHealth() < 100, 100);
             Assert.True(lara.IsInvincible());
 
@@ -342,7 +342,7 @@ public class PlayTests
                 Hold(Keys.Space, 1);
                 Frames(6);
             }
-            Assert.Equal(low, level.GetWorld().IsCrouching());
+            Assert.Equal(low, level.GetPlayer().IsCrouching());
         });
     }
 
@@ -362,7 +362,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ground, 0, 2, 3, 0))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ground, 0, 2, 3, 0))).GetPlayer();
             Frames(10);
             Assert.Equal(100, (int)lara.GetHealth());
             Hold(Keys.Right, 3);
@@ -377,7 +377,7 @@ public class PlayTests
     {
         Run(game =>
         {
-            Player lara = Level(Floor(2, 3, true, Room(Ground, (byte)trap, 2, 3, 1))).GetWorld();
+            Player lara = Level(Floor(2, 3, true, Room(Ground, (byte)trap, 2, 3, 1))).GetPlayer();
             Until(() => (int)lara.GetHealth() == 75, 100);
         });
     }
@@ -389,12 +389,12 @@ public class PlayTests
         {
             DungeonScreen level = Level(Floor(2, 3, true, Room(Ground)));
             var own = new Color[1];
-            Get<Texture2D>(level.GetWorld(), "texture").GetData(0, new Rectangle(64, 64, 1, 1), own, 0, 1);
+            Get<Texture2D>(level.GetPlayer(), "texture").GetData(0, new Rectangle(64, 64, 1, 1), own, 0, 1);
             var pixel = new Color[1];
             var centre = new Rectangle(146 - 12 + 64, 384 - 80 + 64, 1, 1);
             level.GetData(0, centre, pixel, 0, 1);
             Assert.Equal(own[0], pixel[0]);
-            level.GetWorld().TakeDamage(10);
+            level.GetPlayer().TakeDamage(10);
             Frames();
             level.GetData(0, centre, pixel, 0, 1);
             Assert.Equal(Color.White, pixel[0]);

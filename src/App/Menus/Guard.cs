@@ -33,7 +33,7 @@ namespace App.Menus
                 return;
             }
 
-            if (state.GetWorld().Centre.X > Centre.X)
+            if (state.GetPlayer().Centre.X > Centre.X)
             {
                 texture = animAttackRight.GetCurrentFrame();
             }

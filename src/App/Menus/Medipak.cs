@@ -13,7 +13,7 @@ namespace App.Menus
         public override void Collect(DungeonScreen state)
         {
             base.Collect(state);
-            state.GetWorld().Heal(25);
+            state.GetPlayer().Heal(25);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace App.Menus
             position.Y -= 24;
         }
 
-        public void Nudge(Level level, Player player)
+        public void CallDown(Level level, Player player)
         {
             Point emptySpace = TilePosition();
 
@@ -48,16 +48,16 @@ namespace App.Menus
 
         public override void Update(DungeonScreen screen)
         {            
-            if (moving == 0 && Input.WasPressed(PlayerAction.Action) && screen.GetWorld().GetAction() == Player.PlayerAction.Action && screen.GetWorld().IsIdle())
+            if (moving == 0 && Input.WasPressed(PlayerAction.Action) && screen.GetPlayer().GetAction() == Player.PlayerAction.Action && screen.GetPlayer().IsIdle())
             {
-                if (screen.GetCurrentRoom().HasOpenAbove(screen.GetWorld().TilePosition()))
+                if (screen.GetCurrentRoom().HasOpenAbove(screen.GetPlayer().TilePosition()))
                 {
                     this.moving = 128;
-                    screen.GetWorld().BeginDescend();
+                    screen.GetPlayer().BeginAscend();
                 }
                 else
                 {
-                    Point emptySpace = screen.GetWorld().TilePosition();
+                    Point emptySpace = screen.GetPlayer().TilePosition();
 
                     int i = 1;
                     while (screen.GetCurrentRoom().HasNoGroundBelow(emptySpace))
@@ -67,7 +67,7 @@ namespace App.Menus
                     }
 
                     moving = -128 * i;
-                    screen.GetWorld().BeginAscend();
+                    screen.GetPlayer().BeginDescend();
                 }
 
                 texture = on;
@@ -79,7 +79,7 @@ namespace App.Menus
                 
                 if (moving <= 0)
                 {
-                    screen.GetWorld().SettleOnGround();
+                    screen.GetPlayer().SettleOnGround();
                     moving = 0;
                     texture = off;
                 }
@@ -91,7 +91,7 @@ namespace App.Menus
 
                 if (moving >= 0)
                 {
-                    screen.GetWorld().SettleOnGround();
+                    screen.GetPlayer().SettleOnGround();
                     moving = 0;
                     texture = off;
                 }
@@ -102,8 +102,8 @@ namespace App.Menus
         {
             if (base.HandleCollision(screen, playerHitbox))
             {
-                if (!screen.GetWorld().IsCrouching())
-                    screen.GetWorld().ApplyActionFlag(Player.PlayerAction.Action);
+                if (!screen.GetPlayer().IsCrouching())
+                    screen.GetPlayer().ApplyActionFlag(Player.PlayerAction.Action);
                 return true;
             }
 

@@ -150,7 +150,7 @@ namespace App.Menus
             {
                 if (!isDangerous && !timerTurn.IsRunning())
                 {
-                    UpdateAttack(state.GetWorld());
+                    UpdateAttack(state.GetPlayer());
 
                     if (!timerTurn.IsRunning())
                     {
@@ -167,7 +167,7 @@ namespace App.Menus
             {
                 if (!isDangerous && this.state == EnemyState.Attack)
                 {
-                    UpdateAttack(state.GetWorld());
+                    UpdateAttack(state.GetPlayer());
 
                     if (this.state == EnemyState.Attack)
                     {

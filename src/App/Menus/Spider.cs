@@ -51,7 +51,7 @@ namespace App.Menus
                 switch (this.state)
                 {
                     case EnemyState.Idle:
-                        if (TilePosition().Y + 1 == state.GetWorld().TilePosition().Y && Math.Abs(TilePosition().X - state.GetWorld().TilePosition().X) < 4)
+                        if (TilePosition().Y + 1 == state.GetPlayer().TilePosition().Y && Math.Abs(TilePosition().X - state.GetPlayer().TilePosition().X) < 4)
                         {
                             drop = 128;
                             this.state = EnemyState.Walk;

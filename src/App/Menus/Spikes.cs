@@ -16,11 +16,11 @@ namespace App.Menus
 
         public override bool HandleCollision(DungeonScreen state, Rectangle hitbox)
         {
-            if (state.GetWorld().IsAirborne())
+            if (state.GetPlayer().IsAirborne())
             {
                 strength = 100;
             }
-            else if (state.GetWorld().IsRunning())
+            else if (state.GetPlayer().IsRunning())
             {
                 strength = 25;
             }
