@@ -117,37 +117,37 @@ namespace Game
                     switch ((Level.TileType)data[x + y*10])
                     {
                         case Level.TileType.WALL1:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(0));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(0));
                             break;
                         case Level.TileType.WALL2:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(1));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(1));
                             break;
                         case Level.TileType.WALL3:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(2));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(2));
                             break;
                         case Level.TileType.WALL4:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(3));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(3));
                             break;
                         case Level.TileType.WALL5:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(4));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(4));
                             break;
                         case Level.TileType.WALL6:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(5));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(5));
                             break;
                         case Level.TileType.WALL7:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(6));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(6));
                             break;
                         case Level.TileType.WALL8:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(7));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(7));
                             break;
                         case Level.TileType.WALL9:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(8));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(8));
                             break;
                         case Level.TileType.WALL10:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(9));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(9));
                             break;
                         case Level.TileType.WALL11:
-                            tiles[x, y] = new SlidingSpike(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(10));
+                            tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(10));
                             break;
                         case Level.TileType.FLOOR:
                             tiles[x, y] = new OverdrawSprite(x, y, tileSprites.GetFrame(4));
@@ -165,7 +165,7 @@ namespace Game
                             tiles[x, y] = new OverdrawSprite(x, y, tileSprites.GetFrame(12), null);
                             break;
                         case Level.TileType.HALFWALL:
-                            tiles[x, y] = new StaticHazard(x, y, tileSprites.GetFrame(12), frontSprites.GetFrame(11));
+                            tiles[x, y] = new HalfWall(x, y, tileSprites.GetFrame(12), frontSprites.GetFrame(11));
                             break;
                         case Level.TileType.COLUMN1:
                             tiles[x, y] = new OverdrawSprite(x, y, tileSprites.GetFrame(13), frontSprites.GetFrame(12));
@@ -250,7 +250,7 @@ namespace Game
                         entities.Add(new MovingPlatform(data[++i], data[++i], tileSprites.GetFrame(10), tileSprites.GetFrame(11)));
                         break;
                     case Level.EntityType.BUTTON:
-                        tiles[(int)data[++i], (int)data[++i]] = new PushDoor(data[i - 1], data[i], data[++i], data[++i], tileSprites.GetFrame(8), tileSprites.GetFrame(9));
+                        tiles[(int)data[++i], (int)data[++i]] = new PressurePlate(data[i - 1], data[i], data[++i], data[++i], tileSprites.GetFrame(8), tileSprites.GetFrame(9));
                         break;
                     case Level.EntityType.SWITCH:
                         backgroundTiles[(int)data[++i], (int)data[++i]] = new PullLever(data[i - 1], data[i], data[++i], data[++i], objectSprites.GetFrame(3), objectSprites.GetFrame(4), data[++i]);
@@ -259,7 +259,7 @@ namespace Game
                         backgroundTiles[(int)data[++i], (int)data[++i]] = new PullLeverWithBackground(data[i - 1], data[i], data[++i], data[++i], objectSprites.GetFrame(3), objectSprites.GetFrame(4), objectSprites.GetFrame(0), data[++i]);
                         break;
                     case Level.EntityType.SWITCHELEVATOR:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new AutoPullLever((int)data[i - 1], (int)data[i], objectSprites.GetFrame(15));
+                        backgroundTiles[(int)data[++i], (int)data[++i]] = new ElevatorSwitch((int)data[i - 1], (int)data[i], objectSprites.GetFrame(15));
                         break;
                     case Level.EntityType.TORCH:
                         backgroundTiles[(int)data[++i], (int)data[++i]] = new AnimatedBlock((int)data[i - 1], (int)data[i], objectSprites, 20, 29 - ((levelNumber==3) ? 2 : 0));
@@ -327,7 +327,7 @@ namespace Game
                     case Level.EntityType.GAP:
                         {
                             int gapFrame = (data[i + 3] == 76) ? 11 : ((int)((data[i + 3] == 82) ? 12 : ((int)((data[i + 3] == 84) ? 13 : 10))));
-                            backgroundTiles[(int)data[++i], (int)data[++i]] = new StaticBlock((int)data[i - 1], (int)data[i], objectSprites.GetFrame(gapFrame));
+                            backgroundTiles[(int)data[++i], (int)data[++i]] = new Gap((int)data[i - 1], (int)data[i], objectSprites.GetFrame(gapFrame));
                             i++;
                             break;
                         }
@@ -363,10 +363,10 @@ namespace Game
         public bool CollidesWithSolid(Rectangle bounds) {
             for (int y = 0; y < 4; y++) {
                 for (int x = 0; x < 10; x++) {
-                    SlidingSpike wall = this.tiles[x, y] as SlidingSpike;
-                    StaticHazard halfWall;
+                    Wall wall = this.tiles[x, y] as Wall;
+                    HalfWall halfWall;
                     if (!(wall != null && bounds.Intersects(wall.Bounds()))) {
-                        halfWall = (this.tiles[x, y] as StaticHazard);
+                        halfWall = (this.tiles[x, y] as HalfWall);
                         if (halfWall == null || !bounds.Intersects(halfWall.Bounds())) {
                             continue;
                         }
@@ -410,20 +410,20 @@ namespace Game
         }
 
         public void TriggerTile(Point tile, Player player) {
-            if (this.tiles[tile.X, tile.Y] is BreakableBlock || this.tiles[tile.X, tile.Y] is PushDoor || this.tiles[tile.X, tile.Y] is PullLever) {
-                this.tiles[tile.X, tile.Y].Tick();
+            if (this.tiles[tile.X, tile.Y] is BreakableBlock || this.tiles[tile.X, tile.Y] is PressurePlate || this.tiles[tile.X, tile.Y] is PullLever) {
+                this.tiles[tile.X, tile.Y].Activate();
             }
-            PushDoor button = this.tiles[tile.X, tile.Y] as PushDoor;
+            PressurePlate button = this.tiles[tile.X, tile.Y] as PressurePlate;
             if (button != null && button.DoorOpened()) {
-                this.tiles[button.PushPoint().X, button.PushPoint().Y].Tick();
+                this.tiles[button.PushPoint().X, button.PushPoint().Y].Activate();
             }
         }
 
         public void UseBackgroundTile(Point tile, Player player) {
-            AutoPullLever elevatorSwitch = this.backgroundTiles[tile.X, tile.Y] as AutoPullLever;
+            ElevatorSwitch elevatorSwitch = this.backgroundTiles[tile.X, tile.Y] as ElevatorSwitch;
             if (elevatorSwitch != null) {
                 if (!player.IsCrouching()) {
-                    this.backgroundTiles[tile.X, tile.Y].Tick();
+                    this.backgroundTiles[tile.X, tile.Y].Activate();
                     if (elevatorSwitch.DoorOpened()) {
                         foreach (Entity entity in this.entities) {
                             MovingPlatform elevator = entity as MovingPlatform;
@@ -440,12 +440,12 @@ namespace Game
                 PullLever lever = this.backgroundTiles[tile.X, tile.Y] as PullLever;
                 if (lever != null) {
                     if (!player.IsCrouching()) {
-                        this.backgroundTiles[tile.X, tile.Y].Tick();
+                        this.backgroundTiles[tile.X, tile.Y].Activate();
                         if (lever.DoorOpened())
                         {
                             for (int i = 0; i < lever.PullCount(); i++)
                             {
-                                this.tiles[lever.PullPoint().X + i, lever.PullPoint().Y].Tick();
+                                this.tiles[lever.PullPoint().X + i, lever.PullPoint().Y].Activate();
                             }
                         }
                         player.ApplyActionFlag(Player.PlayerAction.Action);
@@ -453,7 +453,7 @@ namespace Game
                     }
                 }
                 else {
-                    this.backgroundTiles[tile.X, tile.Y]?.Tick();
+                    this.backgroundTiles[tile.X, tile.Y]?.Activate();
                 }
             }
         }
@@ -463,7 +463,7 @@ namespace Game
         }
 
         public bool IsGap(Point tile) {
-            return this.backgroundTiles[tile.X, tile.Y] is StaticBlock;
+            return this.backgroundTiles[tile.X, tile.Y] is Gap;
         }
 
         public bool HasOpenAbove(Point tile) {
@@ -504,7 +504,7 @@ namespace Game
         }
 
         public bool IsNotHalfWall(Point tile) {
-            return !(this.tiles[tile.X, tile.Y] is StaticHazard);
+            return !(this.tiles[tile.X, tile.Y] is HalfWall);
         }
 
         public void PushEntitiesAside(Player player) {
@@ -545,11 +545,11 @@ namespace Game
             foreach (Sprite sprite in this.backgroundTiles) {
                 AnimatedBlock block = sprite as AnimatedBlock;
                 if (block != null) {
-                    block.Reset();
+                    block.Update();
                 }
             }
             foreach (Sprite sprite in this.tiles) {
-                sprite?.Reset();
+                sprite?.Update();
             }
             TriggerTile(screen.GetPlayer().TilePosition(), screen.GetPlayer());
             UseBackgroundTile(screen.GetPlayer().NextTilePosition(), screen.GetPlayer());

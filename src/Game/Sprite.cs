@@ -16,7 +16,7 @@ namespace Game
             textures.SetFrame(column + row);
         }
 
-        public override void Reset()
+        public override void Update()
         {
             textures.Advance();
         }
@@ -59,9 +59,9 @@ namespace Game
             position = new Vector2(column * Width, row * Height);
         }
 
-        public virtual void Reset() { }
+        public virtual void Update() { }
 
-        public virtual void Tick() { }
+        public virtual void Activate() { }
 
         protected void DrawTexture(SpriteBatch spriteBatch, Texture2D texture, int offsetX = 0, int offsetY = 0)
         {

@@ -70,16 +70,16 @@ namespace App.Menus
     using Game;
     using System;
 
-    internal class PushDoor : OverdrawSprite
+    internal class PressurePlate : OverdrawSprite
     {
-        public PushDoor(int column, int row, int targetX, int targetY, Texture2D idle, Texture2D pushed) : base(column, row, idle)
+        public PressurePlate(int column, int row, int targetX, int targetY, Texture2D idle, Texture2D pushed) : base(column, row, idle)
         {
             SetPushPoint(new Point(targetX, targetY));
             defaultTexture = idle;
             pushedTexture = pushed;
         }
 
-        public override void Reset()
+        public override void Update()
         {
             if (released)
             {
@@ -92,7 +92,7 @@ namespace App.Menus
             }
         }
 
-        public override void Tick()
+        public override void Activate()
         {
             if (!IsPushed())
             {
@@ -157,12 +157,12 @@ namespace App.Menus
             timerOpen.Stop();
         }
 
-        public override void Reset()
+        public override void Update()
         {
             timerOpen.Update();
         }
 
-        public override void Tick()
+        public override void Activate()
         {
             if (!IsOpening())
             {
@@ -208,12 +208,12 @@ namespace App.Menus
             DrawTexture(spriteBatch, textureBack, 0, BigOffset);
         }
 
-        public override void Reset()
+        public override void Update()
         {
             timerBreak.Update();
         }
 
-        public override void Tick()
+        public override void Activate()
         {
             if (IsBroken() == false && !timerBreak.IsRunning())
                 timerBreak.Start();
@@ -255,18 +255,18 @@ namespace App.Menus
                 SetBroken(true);
                 return;
             }
-            timerAutomatic = new IntervalTimer(Program.FPS * 3, (Action)(() => Tick()));
+            timerAutomatic = new IntervalTimer(Program.FPS * 3, (Action)(() => Activate()));
             textureBack = outside;
         }
 
-        public override void Reset()
+        public override void Update()
         {
             timerExtend.Update();
             timerRetract.Update();
             timerAutomatic?.Update();
         }
 
-        public override void Tick()
+        public override void Activate()
         {
             if (IsBroken() && !timerExtend.IsRunning())
             {
@@ -297,9 +297,9 @@ namespace App.Menus
         private IntervalTimer timerAutomatic;
     }
 
-    internal class StaticBlock : TexturedSprite
+    internal class Gap : TexturedSprite
     {
-        public StaticBlock(int column, int row, Texture2D texture) : base(column, row, texture, false)
+        public Gap(int column, int row, Texture2D texture) : base(column, row, texture, false)
         {
         }
     }
@@ -345,7 +345,7 @@ namespace App.Menus
             pulledTexture = pulled;
         }
 
-        public override void Tick()
+        public override void Activate()
         {
             if (Input.WasPressed(PlayerAction.Action) && IsPulled() == false)
             {
@@ -379,13 +379,13 @@ namespace App.Menus
         private Texture2D background;
     }
 
-    internal class AutoPullLever : PullLever
+    internal class ElevatorSwitch : PullLever
     {
-        public AutoPullLever(int column, int row, Texture2D texture) : base(column, row, 0, 0, texture, texture, 1)
+        public ElevatorSwitch(int column, int row, Texture2D texture) : base(column, row, 0, 0, texture, texture, 1)
         {
         }
 
-        public override void Tick()
+        public override void Activate()
         {
             if (openedDoor == false && Input.WasPressed(PlayerAction.Action))
             {
@@ -394,9 +394,9 @@ namespace App.Menus
         }
     }
 
-    internal class SlidingSpike : SolidSprite
+    internal class Wall : SolidSprite
     {
-        public SlidingSpike(int column, int row, Texture2D back, Texture2D front) : base(column, row, new Rectangle(Width / 4, 0, 71, 128), back, front)
+        public Wall(int column, int row, Texture2D back, Texture2D front) : base(column, row, new Rectangle(Width / 4, 0, 71, 128), back, front)
         {
             atBottom = row == 3;
         }
@@ -413,9 +413,9 @@ namespace App.Menus
         private bool atBottom;
     }
 
-    internal class StaticHazard : SolidSprite
+    internal class HalfWall : SolidSprite
     {
-        public StaticHazard(int column, int row, Texture2D back, Texture2D front) : base(column, row, new Rectangle(Width / 4, 0, 65, 32), back, front)
+        public HalfWall(int column, int row, Texture2D back, Texture2D front) : base(column, row, new Rectangle(Width / 4, 0, 65, 32), back, front)
         {
         }
     }
