@@ -9,12 +9,12 @@ class ControlSchemeMenu : MenuScreen
         AddItem(new MenuItem(MenuOption.None, "", null));
         AddItem(new MenuItem(MenuOption.DefaultControls, "Reset", () => ResetControls()));
         AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.CancelMenu()));
-        NavigateTo(MenuPage.Main);
+        SetParentPage(MenuPage.Main);
     }
 
     public override void OnOpen()
     {
-        ShowRootScreen();
+        SetParentToRoot();
     }
 
     private void ResetControls()

@@ -67,10 +67,10 @@ namespace Game
 
         public Enemy(int x, int y) : base(x, y)
         {
-            timerInvincible = new IntervalTimer(5, InvincibleSet);
+            timerInvincible = new IntervalTimer(5, InvincibleOff);
         }
         
-        private void InvincibleSet()
+        private void InvincibleOff()
         {
             invincible = false;
             timerInvincible.Stop();

@@ -6,6 +6,6 @@ class ExitConfirmMenu : MenuScreen
     {
         AddItem(new MenuItem(MenuOption.Back, "Don't exit", () => engine.MenuSystem.CancelChanges()));
         AddItem(new MenuItem(MenuOption.Confirm, "Exit now", engine.QuitGame));
-        NavigateTo(MenuPage.Main);
+        SetParentPage(MenuPage.Main);
     }
 }

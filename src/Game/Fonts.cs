@@ -334,7 +334,7 @@ namespace Game
             public MouseIconSegment(string name)
             {
                 this.name = name;
-                Width = Input.Icons.IconCount;
+                Width = Input.Icons.IconWidth;
             }
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
@@ -354,29 +354,29 @@ namespace Game
                 this.name = name;
                 this.fontName = fontName;
                 Width = (int)font[fontName].GetFont().MeasureString(name).X;
-                scale = (float)Width / Input.Icons.IconCount;
+                scale = (float)Width / Input.Icons.IconWidth;
                 stringOffset = 0;
                 if (scale < 0.5f)
                 {
                     stringOffset = (Width % 2 == 0) ? 1 : 0;
-                    scale = 0.5f + (float)stringOffset / Input.Icons.IconCount;
-                    stringOffset += (int)((Input.Icons.IconCount / 2f - Width) / 2);
+                    scale = 0.5f + (float)stringOffset / Input.Icons.IconWidth;
+                    stringOffset += (int)((Input.Icons.IconWidth / 2f - Width) / 2);
                 }
-                Width = (int)Math.Round(Input.Icons.IconCount * (scale + 1));
+                Width = (int)Math.Round(Input.Icons.IconWidth * (scale + 1));
             }
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
                 position.X -= 16;
-                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.PointerIcon, new Vector2?(position + new Vector2(stringOffset - Input.Icons.IconCount / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
-                stringOffset += Input.Icons.IconCount / 2;
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.PointerIcon, new Vector2?(position + new Vector2(stringOffset - Input.Icons.IconWidth / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                stringOffset += Input.Icons.IconWidth / 2;
 
                 batch.Draw(Input.Icons.ClickIcon, position + new Vector2(stringOffset, 0), null, Color.White, 0, Vector2.Zero, new Vector2(scale, 1), SpriteEffects.None, 0);
                 batch.DrawString(font[fontName].GetFont(), name, position + new Vector2(stringOffset + this.stringOffset, -1), Color.Black, 0, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
-                stringOffset += (int)Math.Round(scale * Input.Icons.IconCount);
+                stringOffset += (int)Math.Round(scale * Input.Icons.IconWidth);
 
                 SpriteBatchExtensions.DrawTexture(batch, Input.Icons.ScrollIcon, new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
-                stringOffset += Input.Icons.IconCount / 2;
+                stringOffset += Input.Icons.IconWidth / 2;
             }
         }
 
@@ -385,7 +385,7 @@ namespace Game
             public ButtonIconSegment(string name)
             {
                 Enum.TryParse(name, out this.name);
-                Width = Input.Icons.IconCount;
+                Width = Input.Icons.IconWidth;
             }
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)

@@ -13,7 +13,7 @@ namespace Game
             AddItem(new GamepadBindingEntry(MenuOption.BtnInventory, "Inventory", () => GetInput(MenuOption.BtnInventory)));
             AddItem(new GamepadBindingEntry(MenuOption.BtnShoot, "Shoot", () => GetInput(MenuOption.BtnShoot)));
             AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.CancelChanges()));
-            NavigateTo(MenuPage.Controls);
+            SetParentPage(MenuPage.Controls);
         }
 
         private void ControlStick()
@@ -21,7 +21,7 @@ namespace Game
             ControlStick(true);
         }
 
-        private GamepadButton UpdateCstl()
+        private GamepadButton SelectedMoveButton()
         {
             if (FindItem<OptionMenuItem>(MenuOption.BtnMove).SelectedItem == Input.Gamepad.ButtonLabel(GamepadButton.RS))
                 return GamepadButton.RS;
@@ -45,7 +45,7 @@ namespace Game
                     FindItem<OptionMenuItem>(MenuOption.BtnMove).Retreat();
                 }
 
-                GameSettings.gamepad[PlayerAction.Move] = UpdateCstl();
+                GameSettings.gamepad[PlayerAction.Move] = SelectedMoveButton();
             }
             while (GamepadInput.IsMovementBound());
 

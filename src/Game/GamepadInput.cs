@@ -12,7 +12,7 @@ namespace Game
         public const float sensitivity = 0.2f;
 
         private const PlayerIndex gamepadIndex = 0;
-        public bool AnyPressed { get; set; }
+        public bool InUse { get; set; }
 
         private GamePadState previous;
 
@@ -34,8 +34,8 @@ namespace Game
         public void Update()
         {
             // Mark the gamepad as active once any of its buttons is pressed
-            if (!AnyPressed && AnyButtonPressed())
-                AnyPressed = true;
+            if (!InUse && AnyButtonPressed())
+                InUse = true;
 
             // Update the previous observed state
             previous = GamePad.GetState(gamepadIndex);

@@ -171,7 +171,7 @@ namespace Game
         /// <returns>String representation of the control.</returns>
         public static string GetBindingName(PlayerAction control)
         {
-            if (Gamepad.AnyPressed)
+            if (Gamepad.InUse)
                 return Fonts.buttonChar.ToString() + GameSettings.gamepad[control].ToString();
             else
                 return Fonts.keyOpenChar.ToString() + Keyboard.KeyToText(GameSettings.keyboard[control]) + Fonts.keyCloseChar.ToString();

@@ -35,7 +35,7 @@ namespace Game
         {
             get { return icons.GetFrame(32); }
         }
-        public int IconCount
+        public int IconWidth
         {
             get { return icons.FrameWidth; }
         }

@@ -16,8 +16,8 @@ namespace Game
         public void Update()
         {
             // Switch away from the gamepad once any key is held
-            if (Input.Gamepad.AnyPressed && AnyKeyDown())
-                Input.Gamepad.AnyPressed = false;
+            if (Input.Gamepad.InUse && AnyKeyDown())
+                Input.Gamepad.InUse = false;
 
             // Update the previous observed state
             previous = Keyboard.GetState();            

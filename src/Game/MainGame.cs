@@ -173,7 +173,7 @@ namespace Game
                 return;
             }
 
-            blackScreen.Darken();
+            blackScreen.Brighten();
 
             if (screen.IsLoading || isLoading)
             {
@@ -184,13 +184,13 @@ namespace Game
                 screen.Update();
                 if (Input.IsFullscreenPressed())
                 {
-                    MenuSystem.RefreshVideo();
+                    MenuSystem.ToggleFullscreen();
                 }
             }
 
             Input.Update();
 
-            base.IsMouseVisible = !Input.Gamepad.AnyPressed && Input.Mouse.WasMoved();
+            base.IsMouseVisible = !Input.Gamepad.InUse && Input.Mouse.IsVisible();
         }
 
         protected override void Draw(GameTime gameTime)

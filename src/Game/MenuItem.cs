@@ -4,13 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace Game
 {
-    internal abstract class BaseMenuItem : MenuScreen
-    {
-        public BaseMenuItem(MainGame game) : base(game)
-        {
-        }
-    }
-
     internal class MenuItem
     {
         public const int Height = 37;

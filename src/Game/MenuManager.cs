@@ -177,7 +177,7 @@ namespace Game
         return;
       foreach (FadingImage back in backgrounds)
         back.UpdateFade();
-      if (current is BaseMenuItem && (int) EpisodeTheme.CurrentEpisode != current.SelectedIndex() && current.SelectedIndex() > -1 && current.SelectedIndex() < backgrounds.Count)
+      if (current is ThemePickerMenu && (int) EpisodeTheme.CurrentEpisode != current.SelectedIndex() && current.SelectedIndex() > -1 && current.SelectedIndex() < backgrounds.Count)
       {
         EpisodeTheme.CurrentEpisode = (EpisodeTheme.EpisodeId) current.SelectedIndex();
         RefreshGlyphs();
@@ -255,7 +255,7 @@ namespace Game
       }
     }
 
-    public void RefreshVideo()
+    public void ToggleFullscreen()
     {
       (menu[MenuPage.Video] as DisplayOptionsMenu).ToggleFullscreen();
     }
@@ -263,7 +263,7 @@ namespace Game
     public void GoBack()
     {
       GameSettings.Save();
-      current = menu[current.CurrentScreen()];
+      current = menu[current.ParentPage()];
       current.OnOpen();
     }
 
@@ -277,7 +277,7 @@ namespace Game
     {
       GameSettings.Load();
       RefreshBindings();
-      current = menu[current.CurrentScreen()];
+      current = menu[current.ParentPage()];
       current.OnOpen();
     }
   }

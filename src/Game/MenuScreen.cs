@@ -9,15 +9,15 @@ abstract class MenuScreen
 {
     protected MainGame engine;
 
-    private MenuPage menuState;
+    private MenuPage parentPage;
     private List<MenuItem> items;
     private int result = -1;
     private int prevSelected = 0;
 
     /// <summary>
-    /// The MenuPage
+    /// The page that Back returns to
     /// </summary>
-    public MenuPage CurrentScreen() => menuState;
+    public MenuPage ParentPage() => parentPage;
     /// <summary>
     /// The result after the user has selected an item, -1 Means it is in progress, or the user has not finished selecting.
     /// </summary>
@@ -50,21 +50,21 @@ abstract class MenuScreen
     /// </summary>
     public virtual void OnOpen() { }
 
-    protected void ShowRootScreen()
+    protected void SetParentToRoot()
     {
         if (EpisodeTheme.Ingame)
         {
-            NavigateTo(MenuPage.Ingame);
+            SetParentPage(MenuPage.Ingame);
         }
         else
         {
-            NavigateTo(MenuPage.Main);
+            SetParentPage(MenuPage.Main);
         }
     }
 
-    protected void NavigateTo(MenuPage state)
+    protected void SetParentPage(MenuPage state)
     {
-        this.menuState = state;
+        this.parentPage = state;
         SelectAction(MenuOption.Back);
     }
 

@@ -35,8 +35,8 @@ namespace Game
         public void Update()
         {
             // Switch away from the gamepad once the mouse is clicked or moved
-            if (Input.Gamepad.AnyPressed && (AnyButtonPressed() || HasMoved()))
-                Input.Gamepad.AnyPressed = false;
+            if (Input.Gamepad.InUse && (AnyButtonPressed() || HasMoved()))
+                Input.Gamepad.InUse = false;
 
             // Update the previous observed state
             previous = Mouse.GetState();
@@ -156,14 +156,14 @@ namespace Game
         /// Gets a value that indicates whether the pointer is free to be moved.
         /// </summary>
         /// <returns>True if the pointer is not captured by the game.</returns>
-        public bool WasMoved()
+        public bool IsVisible()
         {
             return !IsCaptured;
         }
 
         public void SetPosition(int x, int y)
         {
-            if (Input.Gamepad.AnyPressed)
+            if (Input.Gamepad.InUse)
                 return;
 
             if (!GameSettings.IsFullscreen())

@@ -23,7 +23,7 @@ namespace Game
         /// <summary>
         /// Farbe wird aufgehellt
         /// </summary>
-        public void Darken()
+        public void Brighten()
         {
             if (IsFading())
             {

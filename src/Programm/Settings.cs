@@ -41,7 +41,7 @@ namespace Game
         public static int ScaleToPixels(decimal _int) { return (int)Math.Round((float)_int * GetScale()); }
         public static int ScaleFromPixels(decimal _int) { return (int)Math.Round((float)_int / GetScale()); }
 
-        private static void Fullscreentest()
+        private static void UpdateScale()
         {
             SetScale(IsFullscreen() ? (float)DisplayWindow.SystemResolution.Height / DisplayWindow.Height : 1);
         }
@@ -65,7 +65,7 @@ namespace Game
                     if (data.window != null)
                     {
                         SetFullscreen(data.window.fullscreen);
-                        Fullscreentest();
+                        UpdateScale();
                     }
                     if (data.sound != null)
                     {
@@ -206,7 +206,7 @@ namespace Game
         public static void ToggleFullscreen()
         {
             SetFullscreen(!IsFullscreen());
-            Fullscreentest();
+            UpdateScale();
             Save();
             ApplyDisplayMode();
         }

@@ -40,11 +40,11 @@ public class MenuTests
             MainMenu();
             Point(200, 232);
             Assert.Equal(3, Page.SelectedIndex());
-            Input.Gamepad.AnyPressed = true;
+            Input.Gamepad.InUse = true;
             // a turn of the wheel, as SDL's wheel event adds it to MonoGame's mouse state
             typeof(Microsoft.Xna.Framework.Input.Mouse).GetField("ScrollY", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 120);
             Frames();
-            Assert.False(Input.Gamepad.AnyPressed);
+            Assert.False(Input.Gamepad.InUse);
             Mouse("mousedown 1");
             Mouse("mouseup 1");
             Assert.IsType<VolumeMenu>(Page);

@@ -12,13 +12,13 @@ class DisplayOptionsMenu : MenuScreen
         AddItem(new OptionMenuItem(MenuOption.Style, "", new string[] { "EPISODE 1", "EPISODE 2", "EPISODE 3", "EPISODE 4" }, () => MenuSelect()));
         AddItem(new MenuItem(MenuOption.None, "", null));
         AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.GoBack()));
-        NavigateTo(MenuPage.Main);
+        SetParentPage(MenuPage.Main);
     }
 
     public override void OnOpen()
     {
         SetItemState(MenuOption.Style, !EpisodeTheme.Ingame);
-        ShowRootScreen();
+        SetParentToRoot();
     }
 
     public void ToggleFullscreen()

@@ -2,7 +2,7 @@ using Game;
 
 namespace App.Menus;
 
-class EpisodeMenu : BaseMenuItem
+class EpisodeMenu : ThemePickerMenu
 {
     public EpisodeMenu(MainGame engine) : base(engine)
     {
@@ -12,7 +12,7 @@ class EpisodeMenu : BaseMenuItem
         AddItem(new MenuItem(MenuOption.Episode4, "Episode 4", () => StartGame(4)));
         AddItem(new MenuItem(MenuOption.None, "", null));
         AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.CancelChanges()));
-        NavigateTo(MenuPage.Main);
+        SetParentPage(MenuPage.Main);
     }
 
     private void StartGame(int episode)

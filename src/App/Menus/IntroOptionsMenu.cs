@@ -10,7 +10,7 @@ class IntroOptionsMenu : MenuScreen
         AddItem(new ToggleMenuItem(MenuOption.Skip, () => ToggleSkipIntro(), false));
         AddItem(new MenuItem(MenuOption.None, "", null));
         AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.GoBack()));
-        NavigateTo(MenuPage.Main);
+        SetParentPage(MenuPage.Main);
     }
 
     private void ToggleSkipIntro()

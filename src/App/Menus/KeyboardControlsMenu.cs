@@ -17,7 +17,7 @@ namespace App.Menus
             AddItem(new KeyboardBindingEntry(MenuOption.KeyInventory, "Inventory", () => GetInput(MenuOption.KeyInventory)));
             AddItem(new KeyboardBindingEntry(MenuOption.KeyShoot, "Shoot", () => GetInput(MenuOption.KeyShoot)));
             AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.CancelChanges()));
-            NavigateTo(MenuPage.Controls);
+            SetParentPage(MenuPage.Controls);
         }
 
         private void GetInput(MenuOption action)
@@ -35,7 +35,7 @@ namespace App.Menus
             AddItem(new KeyboardBindingEntry(MenuOption.KeyLeft, "Left", () => GetInput(MenuOption.KeyLeft)));
             AddItem(new KeyboardBindingEntry(MenuOption.KeyRight, "Right", () => GetInput(MenuOption.KeyRight)));
             AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.CancelChanges()));
-            NavigateTo(MenuPage.Keyboard);
+            SetParentPage(MenuPage.Keyboard);
         }
 
         private void GetInput(MenuOption action)

@@ -8,15 +8,15 @@ class VolumeMenu : MenuScreen
     {
         // Volume Setup
         AddItem(new MenuItem(MenuOption.None, "Volume:", null));
-        AddItem(new ValueSlider(MenuOption.Volume, () => OpenVolume(), () => Volume()));
+        AddItem(new ValueSlider(MenuOption.Volume, () => OpenVolume(), () => ApplyVolume()));
         AddItem(new MenuItem(MenuOption.None, "", null));
         AddItem(new MenuItem(MenuOption.Back, "Back", () => engine.MenuSystem.GoBack()));
-        NavigateTo(MenuPage.Main);
+        SetParentPage(MenuPage.Main);
     }
 
     public override void OnOpen()
     {
-        ShowRootScreen();
+        SetParentToRoot();
     }
 
     private void OpenVolume()
@@ -27,7 +27,7 @@ class VolumeMenu : MenuScreen
         }
     }
 
-    private void Volume()
+    private void ApplyVolume()
     {
         GameSettings.SetVolume((int)this.FindItem<ValueSlider>(MenuOption.Volume).GetValue() / 100f);
     }

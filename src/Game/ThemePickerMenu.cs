@@ -1,0 +1,9 @@
+namespace Game
+{
+    internal abstract class ThemePickerMenu : MenuScreen
+    {
+        public ThemePickerMenu(MainGame game) : base(game)
+        {
+        }
+    }
+}
