@@ -106,7 +106,7 @@ namespace Game
 
         public virtual void Draw(SpriteBatch spriteBatch)
         {
-            SpriteBatchExtensions.DrawTexture(spriteBatch, texture, position + new Vector2(0, -80), SpriteEffects.None, null, null, 1f, 0f);
+            SpriteBatchExtensions.DrawTexture(spriteBatch, texture, position + new Vector2(Level.RenderX, Level.RenderY), SpriteEffects.None, null, null, 1f, 0f);
         }
     }
 
@@ -119,7 +119,7 @@ namespace Game
 
         public void DrawFront(SpriteBatch spriteBatch)
         {
-            SpriteBatchExtensions.DrawTextureRegion(spriteBatch, texture, new Rectangle(0, texture.Height - OverlaySprite.FrontHeight, 64, OverlaySprite.FrontHeight), position + new Vector2(0, -80), null);
+            SpriteBatchExtensions.DrawTextureRegion(spriteBatch, texture, new Rectangle(0, texture.Height - OverlaySprite.FrontHeight, Sprite.Width, OverlaySprite.FrontHeight), position + new Vector2(Level.RenderX, Level.RenderY), null);
         }
     }
 }

@@ -106,15 +106,15 @@ namespace Game
 
         public Level(int levelNumber, AnimatedSprite objectSprites, AnimatedSprite tileSprites, AnimatedSprite frontSprites, List<byte> data)
         {
-            backgroundTiles = new Sprite[10, 4];
-            tiles = new Sprite[10, 4];
+            backgroundTiles = new Sprite[Width, Height];
+            tiles = new Sprite[Width, Height];
             entities = new List<Entity>();
 
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < Height; y++)
             {
-                for (int x = 0; x < 10; x++)
+                for (int x = 0; x < Width; x++)
                 {
-                    switch ((Level.TileType)data[x + y*10])
+                    switch ((Level.TileType)data[x + y*Width])
                     {
                         case Level.TileType.WALL1:
                             tiles[x, y] = new Wall(x, y, tileSprites.GetFrame(0), frontSprites.GetFrame(0));
@@ -336,9 +336,9 @@ namespace Game
                         break;
                 }
             }
-            for (int y = 0; y < 4; y++)
+            for (int y = 0; y < Height; y++)
             {
-                for (int x = 0; x < 10; x++)
+                for (int x = 0; x < Width; x++)
                 {
                     if (backgroundTiles[x, y] == null)
                     {
@@ -349,8 +349,8 @@ namespace Game
         }
 
         public bool CollidesWithWall(Rectangle bounds) {
-            for (int y = 0; y < 4; y++) {
-                for (int x = 0; x < 10; x++) {
+            for (int y = 0; y < Height; y++) {
+                for (int x = 0; x < Width; x++) {
                     SolidSprite solid = this.tiles[x, y] as SolidSprite;
                     if (solid != null && bounds.Intersects(solid.Bounds())) {
                         return true;
@@ -361,8 +361,8 @@ namespace Game
         }
 
         public bool CollidesWithSolid(Rectangle bounds) {
-            for (int y = 0; y < 4; y++) {
-                for (int x = 0; x < 10; x++) {
+            for (int y = 0; y < Height; y++) {
+                for (int x = 0; x < Width; x++) {
                     Wall wall = this.tiles[x, y] as Wall;
                     HalfWall halfWall;
                     if (!(wall != null && bounds.Intersects(wall.Bounds()))) {

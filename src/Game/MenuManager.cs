@@ -165,7 +165,7 @@ namespace Game
       selectGlyphs3 = new AnimatedSprite("Textures/Menu/Select3", 10, 1, 1f, false);
       selectGlyphs3.Unregister();
       ingameOffset = new Vector2(100f, 15f);
-      frame = new Rectangle(StartPosition.X - 25, StartPosition.Y - 25, 180, selectGlyphs1.FrameCount * 37);
+      frame = new Rectangle(StartPosition.X - 25, StartPosition.Y - 25, 180, selectGlyphs1.FrameCount * MenuItem.Height);
       frameIngame = ContentLoader.LoadContent<Texture2D>("Textures/Menu/Frame", true);
       skyGamepad = new GamepadCursor(ContentLoader.LoadContent<Texture2D>("Textures/Menu/SkyGamepad", true));
       RefreshGlyphs();

@@ -300,7 +300,7 @@ abstract class MenuScreen
             {
                 if (!items[i].Hidden)
                 {
-                    if (items[i].HasAction && Input.Mouse.Position.Y > MenuManager.StartPosition.Y + t * 37 && Input.Mouse.Position.Y < MenuManager.StartPosition.Y + (t + 1) * 37)
+                    if (items[i].HasAction && Input.Mouse.Position.Y > MenuManager.StartPosition.Y + t * MenuItem.Height && Input.Mouse.Position.Y < MenuManager.StartPosition.Y + (t + 1) * MenuItem.Height)
                     {
                         result = t;
                         break;
@@ -385,7 +385,7 @@ abstract class MenuScreen
             if (!items[i].Hidden)
             {
                 MenuItem option = items[i];
-                option.DrawItem(spriteBatch, sprite?.GetFrame(t), MenuManager.StartPosition.Y + t * 37, t == result);
+                option.DrawItem(spriteBatch, sprite?.GetFrame(t), MenuManager.StartPosition.Y + t * MenuItem.Height, t == result);
                 t++;
             }
         }

@@ -308,7 +308,7 @@ namespace Game {
 				ShaderEffects.BeginWhiteTint(sb);
 			}
 			
-			SpriteBatchExtensions.DrawTexture(sb, texture, position + new Vector2(-12, -80), SpriteEffects.None, null, null, 1f, 0f);
+			SpriteBatchExtensions.DrawTexture(sb, texture, position + new Vector2(-12, Level.RenderY), SpriteEffects.None, null, null, 1f, 0f);
 
 			if (IsInvincible()) {
 				sb.End();
@@ -778,11 +778,11 @@ namespace Game {
 			int speed;
 
 			public void MoveUp() {
-				speed = -4;
+				speed = -MovingPlatform.Speed;
 			}
 
 			public void MoveDown() {
-				speed = 4;
+				speed = MovingPlatform.Speed;
 			}
 
 			public void Halt() {

@@ -67,7 +67,7 @@ namespace Game
         {
             if (texture != null)
             {
-                SpriteBatchExtensions.DrawTexture(spriteBatch, texture, position + new Vector2(0 - offsetX, -80 - offsetY));
+                SpriteBatchExtensions.DrawTexture(spriteBatch, texture, position + new Vector2(Level.RenderX - offsetX, Level.RenderY - offsetY));
             }
         }
 

@@ -18,7 +18,7 @@ namespace App.Menus
         public virtual void DrawFront(SpriteBatch spriteBatch)
         {
             if (overdraw && textureBack != null)
-                SpriteBatchExtensions.DrawTextureRegion(spriteBatch, textureBack, new Rectangle(0, textureBack.Height - FrontHeight, Width, FrontHeight), position + new Vector2(0, -80 - BigOffset));
+                SpriteBatchExtensions.DrawTextureRegion(spriteBatch, textureBack, new Rectangle(0, textureBack.Height - FrontHeight, Width, FrontHeight), position + new Vector2(Level.RenderX, Level.RenderY - BigOffset));
             DrawTexture(spriteBatch, textureFront);
         }
 
