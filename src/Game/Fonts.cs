@@ -338,7 +338,7 @@ namespace Game
             }
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
-                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.GetMouseIcon(Input.Mouse.ParseButton(name)), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.GetMouseIcon(Input.Mouse.ParseButton(name)), position + new Vector2(stringOffset, 0), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Width;
             }
         }
@@ -368,14 +368,14 @@ namespace Game
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
                 position.X -= 16;
-                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.PointerIcon, new Vector2?(position + new Vector2(stringOffset - Input.Icons.IconWidth / 2, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.PointerIcon, position + new Vector2(stringOffset - Input.Icons.IconWidth / 2, 0), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Input.Icons.IconWidth / 2;
 
                 batch.Draw(Input.Icons.ClickIcon, position + new Vector2(stringOffset, 0), null, Color.White, 0, Vector2.Zero, new Vector2(scale, 1), SpriteEffects.None, 0);
                 batch.DrawString(font[fontName].GetFont(), name, position + new Vector2(stringOffset + this.stringOffset, -1), Color.Black, 0, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
                 stringOffset += (int)Math.Round(scale * Input.Icons.IconWidth);
 
-                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.ScrollIcon, new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.ScrollIcon, position + new Vector2(stringOffset, 0), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Input.Icons.IconWidth / 2;
             }
         }
@@ -390,7 +390,7 @@ namespace Game
 
             public override void Draw(SpriteBatch batch, Vector2 position, ref int stringOffset)
             {
-                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.GetButtonIcon(name), new Vector2?(position + new Vector2(stringOffset, 0)), SpriteEffects.None, null, null, 1f, 0f);
+                SpriteBatchExtensions.DrawTexture(batch, Input.Icons.GetButtonIcon(name), position + new Vector2(stringOffset, 0), SpriteEffects.None, null, null, 1f, 0f);
                 stringOffset += Width;
             }
         }

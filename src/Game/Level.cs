@@ -250,89 +250,89 @@ namespace Game
                         entities.Add(new MovingPlatform(data[++i], data[++i], tileSprites.GetFrame(10), tileSprites.GetFrame(11)));
                         break;
                     case Level.EntityType.BUTTON:
-                        tiles[(int)data[++i], (int)data[++i]] = new PressurePlate(data[i - 1], data[i], data[++i], data[++i], tileSprites.GetFrame(8), tileSprites.GetFrame(9));
+                        tiles[data[++i], data[++i]] = new PressurePlate(data[i - 1], data[i], data[++i], data[++i], tileSprites.GetFrame(8), tileSprites.GetFrame(9));
                         break;
                     case Level.EntityType.SWITCH:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new PullLever(data[i - 1], data[i], data[++i], data[++i], objectSprites.GetFrame(3), objectSprites.GetFrame(4), data[++i]);
+                        backgroundTiles[data[++i], data[++i]] = new PullLever(data[i - 1], data[i], data[++i], data[++i], objectSprites.GetFrame(3), objectSprites.GetFrame(4), data[++i]);
                         break;
                     case Level.EntityType.SWITCHSHIFTED:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new PullLeverWithBackground(data[i - 1], data[i], data[++i], data[++i], objectSprites.GetFrame(3), objectSprites.GetFrame(4), objectSprites.GetFrame(0), data[++i]);
+                        backgroundTiles[data[++i], data[++i]] = new PullLeverWithBackground(data[i - 1], data[i], data[++i], data[++i], objectSprites.GetFrame(3), objectSprites.GetFrame(4), objectSprites.GetFrame(0), data[++i]);
                         break;
                     case Level.EntityType.SWITCHELEVATOR:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new ElevatorSwitch((int)data[i - 1], (int)data[i], objectSprites.GetFrame(15));
+                        backgroundTiles[data[++i], data[++i]] = new ElevatorSwitch(data[i - 1], data[i], objectSprites.GetFrame(15));
                         break;
                     case Level.EntityType.TORCH:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new AnimatedBlock((int)data[i - 1], (int)data[i], objectSprites, 20, 29 - ((levelNumber==3) ? 2 : 0));
+                        backgroundTiles[data[++i], data[++i]] = new AnimatedBlock(data[i - 1], data[i], objectSprites, 20, 29 - ((levelNumber==3) ? 2 : 0));
                         break;
                     case Level.EntityType.DOOR:
                         {
                             int doorFrame = (data[i + 3] == 67) ? 16 : ((int)((data[i + 3] == 68) ? 17 : 1));
-                            backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(doorFrame), false);
-                            backgroundTiles[(int)(data[i - 1] + 1), (int)data[i]] = new TexturedSprite((int)(data[i - 1] + 1), (int)data[i], objectSprites.GetFrame(2), false);
+                            backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(doorFrame), false);
+                            backgroundTiles[data[i - 1] + 1, data[i]] = new TexturedSprite(data[i - 1] + 1, data[i], objectSprites.GetFrame(2), false);
                             i++;
                             break;
                         }
                     case Level.EntityType.CRACK:
                     case Level.EntityType.LIGHT:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(5), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(5), false);
                         break;
                     case Level.EntityType.WEB:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(5), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(5), false);
                         break;
                     case Level.EntityType.PAINTING:
                     case Level.EntityType.GATE:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(6), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(6), false);
                         break;
                     case Level.EntityType.LIGHTFLOOR:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(6), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(6), true);
                         break;
                     case Level.EntityType.CROSS:
                     case Level.EntityType.LAMP:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(7), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(7), false);
                         break;
                     case Level.EntityType.BOOK:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(10), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(10), true);
                         break;
                     case Level.EntityType.LAMPCABLE:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(8), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(8), false);
                         break;
                     case Level.EntityType.SUMMON:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(8), true);
-                        backgroundTiles[(int)(data[i - 1] + 1), (int)data[i]] = new TexturedSprite((int)(data[i - 1] + 1), (int)data[i], objectSprites.GetFrame(9), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(8), true);
+                        backgroundTiles[data[i - 1] + 1, data[i]] = new TexturedSprite(data[i - 1] + 1, data[i], objectSprites.GetFrame(9), true);
                         break;
                     case Level.EntityType.PLANT:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(20), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(20), true);
                         break;
                     case Level.EntityType.LIGHTPLANT:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(21), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(21), true);
                         break;
                     case Level.EntityType.BARREL:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(9), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(9), true);
                         break;
                     case Level.EntityType.COMPUTER:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(19), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(19), false);
                         break;
                     case Level.EntityType.CABINET:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(22), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(22), true);
                         break;
                     case Level.EntityType.CABINETOPEN:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(23), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(23), true);
                         break;
                     case Level.EntityType.SIGN:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(18), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(18), false);
                         break;
                     case Level.EntityType.ELEVATORTRACK:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(14), false);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(14), false);
                         break;
                     case Level.EntityType.GAP:
                         {
                             int gapFrame = (data[i + 3] == 76) ? 11 : ((int)((data[i + 3] == 82) ? 12 : ((int)((data[i + 3] == 84) ? 13 : 10))));
-                            backgroundTiles[(int)data[++i], (int)data[++i]] = new Gap((int)data[i - 1], (int)data[i], objectSprites.GetFrame(gapFrame));
+                            backgroundTiles[data[++i], data[++i]] = new Gap(data[i - 1], data[i], objectSprites.GetFrame(gapFrame));
                             i++;
                             break;
                         }
                     case Level.EntityType.UNKNOWN:
-                        backgroundTiles[(int)data[++i], (int)data[++i]] = new TexturedSprite((int)data[i - 1], (int)data[i], objectSprites.GetFrame(24), true);
+                        backgroundTiles[data[++i], data[++i]] = new TexturedSprite(data[i - 1], data[i], objectSprites.GetFrame(24), true);
                         break;
                 }
             }

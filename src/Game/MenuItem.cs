@@ -76,7 +76,7 @@ namespace Game
             }
             if (!HasAction)
             {
-                Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
+                Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode), null, null, null, null, 0);
             }
             Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, isSelected), text, new Vector2(MenuManager.StartPosition.X, y), Game.Alignment.TopLeft, null, null, null, null, null, 0);
         }
@@ -147,7 +147,7 @@ namespace Game
 
         public override bool Render(ref string label, int y, bool isSelected, SpriteBatch spriteBatch)
         {
-            Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), label, new Vector2(DisplayWindow.Center, y), Game.Alignment.TopCenter, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null);
+            Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), label, new Vector2(DisplayWindow.Center, y), Game.Alignment.TopCenter, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode), null, null, null, null);
             label = "";
             return false;
         }

@@ -61,7 +61,7 @@ namespace Game
           break;
         case EpisodeTheme.EpisodeId.Two:
           selectGlyphs = selectGlyphs2;
-          timerGliphs = new IntervalTimer(Program.FPS, new System.Action(ToggleGlyphs));
+          timerGliphs = new IntervalTimer(Program.FPS, ToggleGlyphs);
           break;
         case EpisodeTheme.EpisodeId.Three:
           selectGlyphs = selectGlyphs3;
@@ -133,7 +133,7 @@ namespace Game
     {
       menu[MenuPage.Options].FindItem<ToggleMenuItem>(MenuOption.Skip).SetOn(GameSettings.IsSkipIntro());
       menu[MenuPage.Video].FindItem<ToggleMenuItem>(MenuOption.Fullscreen).SetOn(GameSettings.IsFullscreen());
-      menu[MenuPage.Sound].FindItem<ValueSlider>(MenuOption.Volume).SetValueFromInt((int) GameSettings.GetVolumePercent());
+      menu[MenuPage.Sound].FindItem<ValueSlider>(MenuOption.Volume).SetValueFromInt(GameSettings.GetVolumePercent());
       menu[MenuPage.KeyboardMove].FindItem<KeyboardBindingEntry>(MenuOption.KeyUp).SetKey(GameSettings.keyboard[PlayerAction.Up]);
       menu[MenuPage.KeyboardMove].FindItem<KeyboardBindingEntry>(MenuOption.KeyDown).SetKey(GameSettings.keyboard[PlayerAction.Down]);
       menu[MenuPage.KeyboardMove].FindItem<KeyboardBindingEntry>(MenuOption.KeyLeft).SetKey(GameSettings.keyboard[PlayerAction.Left]);
@@ -243,10 +243,10 @@ namespace Game
     {
       if (engine.MenuSystem.GetInGame())
       {
-        ShapeDrawer.DrawLineFromCoordsWithDepth(spriteBatch, 0.0f, 0.0f, (float) DisplayWindow.Width, (float) DisplayWindow.Height, new Color(Color.Black, 0.4f), 0f);
+        ShapeDrawer.DrawLineFromCoordsWithDepth(spriteBatch, 0.0f, 0.0f, DisplayWindow.Width, DisplayWindow.Height, new Color(Color.Black, 0.4f), 0f);
         spriteBatch.End();
         ShaderEffects.BeginColorTint(spriteBatch, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode));
-        SpriteBatchExtensions.DrawTexture(spriteBatch, frameIngame, new Vector2?(StartPosition.ToVector2() - ingameOffset), SpriteEffects.None, new Placement?(), null, 1f, 0f);
+        SpriteBatchExtensions.DrawTexture(spriteBatch, frameIngame, StartPosition.ToVector2() - ingameOffset, SpriteEffects.None, null, null, 1f, 0f);
         spriteBatch.End();
         spriteBatch.Begin(SpriteSortMode.Immediate, null, SamplerState.PointClamp, null, null, null);
         current.DrawItems(spriteBatch, null);

@@ -175,8 +175,7 @@ abstract class MenuScreen
         }
         if (result < count - 1)
         {
-            var next = result;
-            result = next + 1;
+            result++;
         }
         else
         {
@@ -213,8 +212,7 @@ abstract class MenuScreen
         }
         if (result > 0)
         {
-            var prev = result;
-            result = prev - 1;
+            result--;
         }
         else
         {
@@ -384,8 +382,7 @@ abstract class MenuScreen
         {
             if (!items[i].Hidden)
             {
-                MenuItem option = items[i];
-                option.DrawItem(spriteBatch, sprite?.GetFrame(t), MenuManager.StartPosition.Y + t * MenuItem.Height, t == result);
+                items[i].DrawItem(spriteBatch, sprite?.GetFrame(t), MenuManager.StartPosition.Y + t * MenuItem.Height, t == result);
                 t++;
             }
         }

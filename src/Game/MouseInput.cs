@@ -15,9 +15,9 @@ namespace Game
             get
             {
                 if (!GameSettings.IsFullscreen())
-                    return new Point(GameSettings.ScaleFromPixels((decimal)Mouse.GetState().Position.X), GameSettings.ScaleFromPixels((decimal)Mouse.GetState().Position.Y));
+                    return new Point(GameSettings.ScaleFromPixels(Mouse.GetState().Position.X), GameSettings.ScaleFromPixels(Mouse.GetState().Position.Y));
                 else
-                    return new Point(GameSettings.ScaleFromPixels((decimal)(Mouse.GetState().Position.X - (DisplayWindow.SystemResolution.Width / 2 - GameSettings.ScaleToPixels((decimal)DisplayWindow.Center)))), GameSettings.ScaleFromPixels((decimal)(Mouse.GetState().Position.Y - (DisplayWindow.SystemResolution.Height / 2 - GameSettings.ScaleToPixels((decimal)DisplayWindow.Middle)))));
+                    return new Point(GameSettings.ScaleFromPixels(Mouse.GetState().Position.X - (DisplayWindow.SystemResolution.Width / 2 - GameSettings.ScaleToPixels(DisplayWindow.Center))), GameSettings.ScaleFromPixels(Mouse.GetState().Position.Y - (DisplayWindow.SystemResolution.Height / 2 - GameSettings.ScaleToPixels(DisplayWindow.Middle))));
             }
             private set { }
         }
@@ -167,10 +167,10 @@ namespace Game
                 return;
 
             if (!GameSettings.IsFullscreen())
-                Mouse.SetPosition(GameSettings.ScaleToPixels((decimal)x), GameSettings.ScaleToPixels((decimal)y));
+                Mouse.SetPosition(GameSettings.ScaleToPixels(x), GameSettings.ScaleToPixels(y));
             else
-                Mouse.SetPosition(GameSettings.ScaleToPixels((decimal)x) + DisplayWindow.SystemResolution.Width / 2 - GameSettings.ScaleToPixels((decimal)DisplayWindow.Width) / 2,
-                    GameSettings.ScaleToPixels((decimal)y) + DisplayWindow.SystemResolution.Height / 2 - GameSettings.ScaleToPixels((decimal)DisplayWindow.Height) / 2);
+                Mouse.SetPosition(GameSettings.ScaleToPixels(x) + DisplayWindow.SystemResolution.Width / 2 - GameSettings.ScaleToPixels(DisplayWindow.Width) / 2,
+                    GameSettings.ScaleToPixels(y) + DisplayWindow.SystemResolution.Height / 2 - GameSettings.ScaleToPixels(DisplayWindow.Height) / 2);
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace Game {
 			shimmy = new ShimmyState(this);
 			death = new DeathState(this);
 			
-			Health = (Percentage)100;
+			Health = 100;
 
 			ChangeState(idle);
 			CenterOrigin();
@@ -175,19 +175,19 @@ namespace Game {
 		}
 
 		public void SetHealth(int number) {
-			Health = (Percentage)number;
+			Health = number;
 		}
 		
 		public void TakeDamage(int number) {
 			if (!invincible) {
-				Health = (Percentage)((int)Health - number);
+				Health = (int)Health - number;
 				invincible = true;
 				timerInvincible.Start();
 			}
 		}
 		
 		public void Heal(int number) {
-			Health = (Percentage)((int)Health + number);
+			Health = (int)Health + number;
 		}
 
 		void ChangeState(PlayerState newState) {

@@ -44,7 +44,7 @@ namespace Game
 
     public override bool Render(ref string text, int top, bool selected, SpriteBatch spriteBatch)
     {
-      Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false), GetLabel(spriteBatch, top), new Vector2((float) (MenuManager.StartPosition.X + 110), (float) top), Game.Alignment.TopLeft, null, null, null, null, null);
+      Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, false), GetLabel(spriteBatch, top), new Vector2(MenuManager.StartPosition.X + 110, top), Game.Alignment.TopLeft, null, null, null, null, null);
       return true;
     }
 

@@ -14,7 +14,7 @@ namespace Game
     public GamepadCursor(Texture2D image)
     {
       texture = image;
-      blinker = new IntervalTimer(15, new System.Action(ToggleBlink));
+      blinker = new IntervalTimer(15, ToggleBlink);
     }
 
     private void ToggleBlink() => blink = !blink;
@@ -75,7 +75,7 @@ namespace Game
       if (show)
       {
         right -= texture.Width;
-        SpriteBatchExtensions.DrawTexture(spriteBatch, texture, new Vector2?(new Vector2((float) (right - 33), 305f)), SpriteEffects.None, new Placement?(), null, 1f, 0f);
+        SpriteBatchExtensions.DrawTexture(spriteBatch, texture, new Vector2(right - 33, 305f), SpriteEffects.None, null, null, 1f, 0f);
         if (blink && current != Vector2.Zero)
           ShapeDrawer.DrawCircleOutlineAt(spriteBatch, right + current.X, 305f + current.Y, 12f, 12, Color.Red, 3);
       }

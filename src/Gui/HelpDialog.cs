@@ -55,18 +55,18 @@ namespace Game
       }
     }
 
-    private void DrawSeparator(SpriteBatch spriteBatch, int top) => ShapeDrawer.DrawLineBetween(spriteBatch, new Vector2(141f, (float)top), new Vector2(601f, (float)top), EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode), 2);
+    private void DrawSeparator(SpriteBatch spriteBatch, int top) => ShapeDrawer.DrawLineBetween(spriteBatch, new Vector2(141f, top), new Vector2(601f, top), EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode), 2);
 
     public void Draw(SpriteBatch spriteBatch)
     {
       ShapeDrawer.DrawFilledRectangle(spriteBatch, new Rectangle(0, 0, DisplayWindow.Width, DisplayWindow.Height), Color.Black);
       for (int index = 0; index < 6; ++index)
-        SpriteBatchExtensions.DrawTexture(spriteBatch, walls.GetFrame((int) (EpisodeTheme.CurrentEpisode == EpisodeTheme.EpisodeId.Four ? EpisodeTheme.EpisodeId.One : EpisodeTheme.CurrentEpisode)), new Vector2?(new Vector2(0.0f, (float) (534 - index * 128))), SpriteEffects.None, new Placement?(), null, 1f, 0f);
+        SpriteBatchExtensions.DrawTexture(spriteBatch, walls.GetFrame((int) (EpisodeTheme.CurrentEpisode == EpisodeTheme.EpisodeId.Four ? EpisodeTheme.EpisodeId.One : EpisodeTheme.CurrentEpisode)), new Vector2(0.0f, 534 - index * 128), SpriteEffects.None, null, null, 1f, 0f);
       DrawSeparator(spriteBatch, 90);
       DrawSeparator(spriteBatch, 480);
-      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, titles[page], new Vector2(139f, 56f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
-      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, messages[page], new Vector2(139f, 103f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 480);
-      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, "Press SELECT to return             " + (page > 0 ? "<" : "  ") + " Page " + (page + 1).ToString() + " of " + messages.Count.ToString() + " " + (page < messages.Count - 1 ? ">" : "  "), new Vector2(139f, 491f), Alignment.TopLeft, new Color?(EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, 0);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, titles[page], new Vector2(139f, 56f), Alignment.TopLeft, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode), null, null, null, null, 0);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, messages[page], new Vector2(139f, 103f), Alignment.TopLeft, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode), null, null, null, null, 480);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, "Press SELECT to return             " + (page > 0 ? "<" : "  ") + " Page " + (page + 1).ToString() + " of " + messages.Count.ToString() + " " + (page < messages.Count - 1 ? ">" : "  "), new Vector2(139f, 491f), Alignment.TopLeft, EpisodeTheme.GetEpisodeLightColor(EpisodeTheme.CurrentEpisode), null, null, null, null, 0);
     }
   }
 }

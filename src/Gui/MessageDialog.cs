@@ -42,8 +42,8 @@ namespace Game
       frame.Y -= frame.Height / 2;
       ShapeDrawer.DrawFilledRectangle(spriteBatch, frame, Color.Black);
       ShapeDrawer.DrawRoundedRectangle(spriteBatch, frame, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode), 10, 20);
-      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message, new Vector2((float) DisplayWindow.Center, (float) (DisplayWindow.Middle - Fonts.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true)))), numberOfLines == 1 ? Alignment.TopCenter : Alignment.MiddleCenter, new Color?(EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode)), null, null, null, null, DisplayWindow.Width - 40);
-      Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), "OK", new Vector2((float) DisplayWindow.Center, (float) (frame.Bottom - 5)), Alignment.BottomCenter, null, null, null, null, null, 0);
+      Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message, new Vector2(DisplayWindow.Center, DisplayWindow.Middle - Fonts.GetLineHeight(EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true))), numberOfLines == 1 ? Alignment.TopCenter : Alignment.MiddleCenter, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode), null, null, null, null, DisplayWindow.Width - 40);
+      Fonts.DrawText(spriteBatch, EpisodeTheme.GetMenuFontKey(EpisodeTheme.CurrentEpisode, true), "OK", new Vector2(DisplayWindow.Center, frame.Bottom - 5), Alignment.BottomCenter, null, null, null, null, null, 0);
     }
   }
 }

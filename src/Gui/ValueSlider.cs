@@ -47,25 +47,25 @@ namespace Game
       int position = Math.Min(Math.Max(Input.Mouse.Position.X - MenuManager.StartPosition.X - 1, 0), 100);
       if ((int) GetValue() != position)
       {
-        SetValue((Percentage) position);
+        SetValue(position);
         onDrag?.Invoke();
       }
     }
 
     public void SetValueFromInt(int value)
     {
-      SetValue((Percentage) value);
+      SetValue(value);
     }
 
     public override void AdjustRight()
     {
-      SetValue((Percentage) ((int) GetValue() + 10));
+      SetValue((int) GetValue() + 10);
       onDrag?.Invoke();
     }
 
     public override void AdjustLeft()
     {
-      SetValue((Percentage) ((int) GetValue() - 10));
+      SetValue((int) GetValue() - 10);
       onDrag?.Invoke();
     }
 

@@ -142,7 +142,7 @@ namespace App.Menus
         {
             halfOpenTexture = halfOpen;
             openTexture = open;
-            timerOpen = new IntervalTimer(4, (Action)(() =>
+            timerOpen = new IntervalTimer(4, () =>
             {
                 if (textureBack != openTexture)
                 {
@@ -153,7 +153,7 @@ namespace App.Menus
                     timerOpen.Stop();
                     ResetHitbox();
                 }
-            }));
+            });
             timerOpen.Stop();
         }
 
@@ -189,7 +189,7 @@ namespace App.Menus
             : base(column, row, texture)
         {
             brokenTexture = broken;
-            timerBreak = new IntervalTimer(6, (Action)(() =>
+            timerBreak = new IntervalTimer(6, () =>
             {
                 if (textureBack != brokenTexture)
                 {
@@ -199,7 +199,7 @@ namespace App.Menus
                 timerBreak.Stop();
                 SetBroken(true);
                 textureBack = null;
-            }));
+            });
             timerBreak.Stop();
         }
 
@@ -231,19 +231,19 @@ namespace App.Menus
             outTexture = outside;
             midTexture = middle;
             inTexture = inside;
-            timerExtend = new IntervalTimer(3, (Action)(() =>
+            timerExtend = new IntervalTimer(3, () =>
             {
                 textureBack = outTexture;
                 timerExtend.Stop();
                 SetBroken(false);
-            }));
+            });
             timerExtend.Stop();
-            timerRetract = new IntervalTimer(3, (Action)(() =>
+            timerRetract = new IntervalTimer(3, () =>
             {
                 textureBack = inTexture;
                 timerRetract.Stop();
                 SetBroken(true);
-            }));
+            });
             timerRetract.Stop();
             if (extended == true)
             {
@@ -255,7 +255,7 @@ namespace App.Menus
                 SetBroken(true);
                 return;
             }
-            timerAutomatic = new IntervalTimer(Program.FPS * 3, (Action)(() => Activate()));
+            timerAutomatic = new IntervalTimer(Program.FPS * 3, () => Activate());
             textureBack = outside;
         }
 
