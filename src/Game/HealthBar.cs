@@ -4,9 +4,9 @@ namespace Game
 {
     internal class HealthBar
     {
-        Color text;
+        Color fill;
         Color border;
-        bool drawBorder;
+        bool showHighlight;
 
         public HealthBar()
         {
@@ -17,12 +17,12 @@ namespace Game
 
         public Color GetFillColor()
         {
-            return text;
+            return fill;
         }
 
         public void SetFillColor(Color value)
         {
-            text = value;
+            fill = value;
         }
 
         public Color GetBorderColor()
@@ -37,12 +37,12 @@ namespace Game
 
         public bool GetShowHighlight()
         {
-            return drawBorder;
+            return showHighlight;
         }
 
         public void SetShowHighlight(bool value)
         {
-            drawBorder = value;
+            showHighlight = value;
         }
 
         public void DrawBar(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Rectangle rec, Percentage health)

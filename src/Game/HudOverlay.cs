@@ -41,9 +41,9 @@ namespace Game
             message = "";
         }
 
-        public void ShowMessage(string v)
+        public void ShowMessage(string text)
         {
-            message = v;
+            message = text;
             timerMessage.Start();
         }
 

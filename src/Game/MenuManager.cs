@@ -243,7 +243,7 @@ namespace Game
     {
       if (engine.MenuSystem.GetInGame())
       {
-        ShapeDrawer.DrawLineFromCoordsWithDepth(spriteBatch, 0.0f, 0.0f, DisplayWindow.Width, DisplayWindow.Height, new Color(Color.Black, 0.4f), 0f);
+        ShapeDrawer.DrawRectangleAt(spriteBatch, 0.0f, 0.0f, DisplayWindow.Width, DisplayWindow.Height, new Color(Color.Black, 0.4f), 0f);
         spriteBatch.End();
         ShaderEffects.BeginColorTint(spriteBatch, EpisodeTheme.GetEpisodeAccentColor(EpisodeTheme.CurrentEpisode));
         SpriteBatchExtensions.DrawTexture(spriteBatch, frameIngame, StartPosition.ToVector2() - ingameOffset, SpriteEffects.None, null, null, 1f, 0f);

@@ -6,24 +6,24 @@ namespace Game
 {
     public struct Placement
     {
-        Angle transform;
+        Angle rotation;
 
-        Vector2 position;
+        Vector2 origin;
 
-        public Angle GetTransform() => transform;
+        public Angle GetRotation() => rotation;
 
-        private void SetTransform(Angle value) => transform = value;
+        private void SetRotation(Angle value) => rotation = value;
 
-        public Vector2 GetOffset() => position;
+        public Vector2 GetOrigin() => origin;
 
-        private void SetOffset(Vector2 value) => position = value;
+        private void SetOrigin(Vector2 value) => origin = value;
 
-        public Placement(Angle effect, Vector2 position) : this()
+        public Placement(Angle rotation, Vector2 origin) : this()
         {
-            SetTransform(effect);
-            SetOffset(position);
+            SetRotation(rotation);
+            SetOrigin(origin);
         }
 
-        public Placement(Angle effect) : this(effect, Vector2.Zero) { }
+        public Placement(Angle rotation) : this(rotation, Vector2.Zero) { }
     }
 }

@@ -19,9 +19,9 @@ namespace Game
             pixel.SetData(new[] { Color.White });
         }
 
-        public static void DrawLineFromCoords(this SpriteBatch spriteBatch, float x, float y, float width, float height, Color color, int borderWidth = 1)
+        public static void DrawLineFromCoords(this SpriteBatch spriteBatch, float x, float y, float endX, float endY, Color color, int borderWidth = 1)
         {
-            DrawLineBetween(spriteBatch, new Vector2(x, y), new Vector2(width, height), color, borderWidth);
+            DrawLineBetween(spriteBatch, new Vector2(x, y), new Vector2(endX, endY), color, borderWidth);
         }
 
         public static void DrawLineBetween(this SpriteBatch spriteBatch, Vector2 start, Vector2 end, Color color, int width = 1)
@@ -124,19 +124,19 @@ namespace Game
             spriteBatch.Draw(pixel, rec, color);
         }
 
-        public static void DrawRotatedRectangle(this SpriteBatch spriteBatch, Rectangle rec, Color color, float depth)
+        public static void DrawRotatedRectangle(this SpriteBatch spriteBatch, Rectangle rec, Color color, float rotation)
         {
-            spriteBatch.Draw(pixel, rec, null, color, depth, Vector2.Zero, SpriteEffects.None, 0);
+            spriteBatch.Draw(pixel, rec, null, color, rotation, Vector2.Zero, SpriteEffects.None, 0);
         }
 
-        public static void DrawScaledPixel(this SpriteBatch spriteBatch, Vector2 start, Vector2 end, Color color, float depth = 0)
+        public static void DrawScaledPixel(this SpriteBatch spriteBatch, Vector2 position, Vector2 size, Color color, float rotation = 0)
         {
-            spriteBatch.Draw(pixel, start, null, color, depth, Vector2.Zero, end, SpriteEffects.None, 0);
+            spriteBatch.Draw(pixel, position, null, color, rotation, Vector2.Zero, size, SpriteEffects.None, 0);
         }
 
-        public static void DrawLineFromCoordsWithDepth(this SpriteBatch spriteBatch, float x, float y, float width, float height, Color color, float depth = 0)
+        public static void DrawRectangleAt(this SpriteBatch spriteBatch, float x, float y, float width, float height, Color color, float rotation = 0)
         {
-            DrawScaledPixel(spriteBatch, new Vector2(x, y), new Vector2(width, height), color, depth);
+            DrawScaledPixel(spriteBatch, new Vector2(x, y), new Vector2(width, height), color, rotation);
         }
     }
 

@@ -15,13 +15,13 @@ namespace Game
         /// <param name="texture2D">The texture to draw.</param>
         /// <param name="position">The position to draw the texture.</param>
         /// <param name="effect">The sprite effect to apply.</param>
-        /// <param name="items">The rotation and origin to use.</param>
+        /// <param name="placement">The rotation and origin to use.</param>
         /// <param name="color">The tint color.</param>
         /// <param name="scale">The scale.</param>
         /// <param name="layerDepth">The layer depth.</param>
-        public static void DrawTexture(this SpriteBatch spriteBatch, Texture2D texture2D, Vector2? position = null, SpriteEffects effect = SpriteEffects.None, Placement? items = null, Color? color = null, float scale = 1f, float layerDepth = 0f)
+        public static void DrawTexture(this SpriteBatch spriteBatch, Texture2D texture2D, Vector2? position = null, SpriteEffects effect = SpriteEffects.None, Placement? placement = null, Color? color = null, float scale = 1f, float layerDepth = 0f)
         {
-            spriteBatch.Draw(texture2D, position ?? Vector2.Zero, null, color ?? Color.White, items?.GetTransform().Radians ?? 0f, items?.GetOffset() ?? Vector2.Zero, scale, effect, layerDepth);
+            spriteBatch.Draw(texture2D, position ?? Vector2.Zero, null, color ?? Color.White, placement?.GetRotation().Radians ?? 0f, placement?.GetOrigin() ?? Vector2.Zero, scale, effect, layerDepth);
         }
 
         public static void DrawTextureRegion(this SpriteBatch spriteBatch, Texture2D texture2D, Rectangle rectangle, Vector2? position = null, Color? color = null)

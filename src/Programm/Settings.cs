@@ -38,8 +38,8 @@ namespace Game
         private static void SetScale(float value) { scaleFactor = value; }
         public static bool HasFractionalScale() { return GetScale() - (int)GetScale() > 0; }
 
-        public static int ScaleToPixels(decimal _int) { return (int)Math.Round((float)_int * GetScale()); }
-        public static int ScaleFromPixels(decimal _int) { return (int)Math.Round((float)_int / GetScale()); }
+        public static int ScaleToPixels(decimal value) { return (int)Math.Round((float)value * GetScale()); }
+        public static int ScaleFromPixels(decimal value) { return (int)Math.Round((float)value / GetScale()); }
 
         private static void UpdateScale()
         {
