@@ -172,10 +172,10 @@ namespace App.Menus
             Game.AnimatedSprite backTexture = new Game.AnimatedSprite("Textures/Tiles" + floor + "/Back", 4, 4, 1f, false);
             Game.AnimatedSprite frontTexture = new Game.AnimatedSprite("Textures/Tiles" + floor + "/Front", 5, 3, 1f, false);
             
-            Game.Level[,] rooms_f = null;
+            Game.Level[,] floorRooms = null;
             currentRoomIndex = Point.Zero;
 
-            Game.Level level_first = null;
+            Game.Level firstRoom = null;
             using (BinaryReader reader = new BinaryReader(Game.ContentLoader.OpenFile("Rooms" + GetFloorIndex() + ".dat")))
             {
                 while (reader.BaseStream.Position != reader.BaseStream.Length)
@@ -186,25 +186,25 @@ namespace App.Menus
                         case Game.Level.SpawnMarker.PLAYER: GetPlayer().PlaceAt(reader.ReadByte(), reader.ReadByte()); break;
                         case Game.Level.SpawnMarker.PLAYER_RIGHT: GetPlayer().PlaceAt(reader.ReadByte(), reader.ReadByte()); GetPlayer().FaceRight(); break;
                         case Game.Level.SpawnMarker.FLOOR:
-                            if(rooms_f != null)
+                            if(floorRooms != null)
                             {
-                                rooms.Add(rooms_f);
+                                rooms.Add(floorRooms);
                             }
-                            rooms_f = new Game.Level[reader.ReadByte(), reader.ReadByte()];
-                            floorSize.Add(new Point(rooms_f.GetLength(0), rooms_f.GetLength(1)));
+                            floorRooms = new Game.Level[reader.ReadByte(), reader.ReadByte()];
+                            floorSize.Add(new Point(floorRooms.GetLength(0), floorRooms.GetLength(1)));
                             break;
-                        case Game.Level.SpawnMarker.FIRST_ROOM: level_first = null; break;
+                        case Game.Level.SpawnMarker.FIRST_ROOM: firstRoom = null; break;
                         case Game.Level.SpawnMarker.EMPTY_ROOM:
                             byte count = reader.ReadByte();
                             for (byte i = 0; i < count; i++)
                             {
-                                NextIndex(rooms_f.GetLength(0));
+                                NextIndex(floorRooms.GetLength(0));
                             }
                             break;
                         default:
-                            List<byte> saves = new List<byte>();
+                            List<byte> roomData = new List<byte>();
                             byte data = (byte)state;
-                            while (saves.Count < 40)
+                            while (roomData.Count < 40)
                             {
                                 if (data > 128)
                                 {
@@ -212,34 +212,34 @@ namespace App.Menus
                                     data = reader.ReadByte();
                                     for (byte i = 0; i < rep; i++)
                                     {
-                                        saves.Add(data);
+                                        roomData.Add(data);
                                     }
                                 }
                                 else
                                 {
-                                    saves.Add(data);
+                                    roomData.Add(data);
                                 }
-                                data = (byte)reader.ReadByte();
+                                data = reader.ReadByte();
                             }
                             while (data != byte.MaxValue)
                             {
-                                saves.Add(data);
+                                roomData.Add(data);
                                 data = reader.ReadByte();
                             }
-                            Game.Level level = new Game.Level(GetFloorIndex(), backgroundTexture, backTexture, frontTexture, saves);
-                            if (level_first == null)
+                            Game.Level level = new Game.Level(GetFloorIndex(), backgroundTexture, backTexture, frontTexture, roomData);
+                            if (firstRoom == null)
                             {
-                                level_first = level;
+                                firstRoom = level;
                             }
-                            rooms_f[currentRoomIndex.X, currentRoomIndex.Y] = level;
-                            rooms.Add(rooms_f);
-                            NextIndex(rooms_f.GetLength(0));
+                            floorRooms[currentRoomIndex.X, currentRoomIndex.Y] = level;
+                            rooms.Add(floorRooms);
+                            NextIndex(floorRooms.GetLength(0));
                             break;
                     }
                 }
             }
 
-            currentRoomIndex = FindPoint(rooms[CurrentFloorIndex], floorSize[CurrentFloorIndex], level_first);
+            currentRoomIndex = FindPoint(rooms[CurrentFloorIndex], floorSize[CurrentFloorIndex], firstRoom);
 
             if(save != null)
             {
