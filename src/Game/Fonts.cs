@@ -242,7 +242,7 @@ namespace Game
                 return;
             }
 
-            List<TextSegment<string>> internalString = new List<TextSegment<string>>();
+            List<TextSegment<string>> keys = new List<TextSegment<string>>();
             List<ButtonIconSegment> buttons = new List<ButtonIconSegment>();
 
             while (s.IndexOf(keyOpenChar) > -1 && s.IndexOf(keyCloseChar) > -1)
@@ -252,9 +252,9 @@ namespace Game
                 string key = s.Substring(start + 1, width - 2);
 
                 if (key.Contains("mouse"))
-                    internalString.Add(new MouseIconSegment(key));
+                    keys.Add(new MouseIconSegment(key));
                 else
-                    internalString.Add(new KeyIconSegment(key, opt));
+                    keys.Add(new KeyIconSegment(key, opt));
 
                 s = s.Substring(0, start) + "¤" + s.Substring(start + width);
             }
@@ -286,32 +286,32 @@ namespace Game
 
             Vector2 size = font[opt].GetFont().MeasureString(s.Replace(keyOpenChar + "", "").Replace(buttonChar + "", ""));
 
-            foreach (TextSegment<string> k in internalString)
+            foreach (TextSegment<string> k in keys)
                 size.X += k.Width;
             foreach (ButtonIconSegment b in buttons)
                 size.X += b.Width;
 
             CalculatePosition(ref position, size, align, shadow.Value);
 
-            int j = 0;
-            int l = 0;
-            int k2 = 0;
+            int nextKey = 0;
+            int nextButton = 0;
+            int offset = 0;
 
-            foreach (string s2 in s.Split(buttonChar))
+            foreach (string part in s.Split(buttonChar))
             {
-                int j2 = j + s2.Split(keyOpenChar).Length - 1;
-                foreach (String s3 in s2.Split(keyOpenChar))
+                int keysEnd = nextKey + part.Split(keyOpenChar).Length - 1;
+                foreach (String piece in part.Split(keyOpenChar))
                 {
-                    DrawString(batch, opt, s3, position + new Vector2(k2, 0), color.Value, shadow.Value, shadowColor.Value, border.Value, borderColor.Value);
-                    k2 += (int)font[opt].GetFont().MeasureString(s3).X;
-                    if (j < j2)
+                    DrawString(batch, opt, piece, position + new Vector2(offset, 0), color.Value, shadow.Value, shadowColor.Value, border.Value, borderColor.Value);
+                    offset += (int)font[opt].GetFont().MeasureString(piece).X;
+                    if (nextKey < keysEnd)
                     {
-                        internalString[j++].Draw(batch, position, ref k2);
+                        keys[nextKey++].Draw(batch, position, ref offset);
                     }
                 }
-                if (l < buttons.Count)
+                if (nextButton < buttons.Count)
                 {
-                    buttons[l++].Draw(batch, position, ref k2);
+                    buttons[nextButton++].Draw(batch, position, ref offset);
                 }
             }
         }
