@@ -78,12 +78,12 @@ namespace Game
                 Fonts.DrawText(spriteBatch, TextRenderer.TextStyle.MenuNormal, message.ToUpper(), new Vector2(DisplayWindow.Center, 439), Alignment.TopCenter, Color.White);
             }
 
-            if (lara.GetAction() == Player.PlayerAction.Action)
+            if (lara.GetPrompt() == Player.Prompt.Action)
             {
                 spriteBatch.DrawTexture(pressAction.GetCurrentFrame(), lara.Centre + new Vector2(promptOffsetX, promptOffsetY));
             }
 
-            if (lara.GetAction() == Player.PlayerAction.Down)
+            if (lara.GetPrompt() == Player.Prompt.Down)
             {
                 spriteBatch.DrawTexture(pressDown.GetCurrentFrame(), lara.Centre + new Vector2(promptOffsetX, promptOffsetY));
             }

@@ -432,7 +432,7 @@ namespace Game
                             }
                         }
                     }
-                    player.ApplyActionFlag(Player.PlayerAction.Action);
+                    player.ShowPrompt(Player.Prompt.Action);
                     return;
                 }
             }
@@ -448,7 +448,7 @@ namespace Game
                                 this.tiles[lever.PullPoint().X + i, lever.PullPoint().Y].Activate();
                             }
                         }
-                        player.ApplyActionFlag(Player.PlayerAction.Action);
+                        player.ShowPrompt(Player.Prompt.Action);
                         return;
                     }
                 }

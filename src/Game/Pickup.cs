@@ -33,7 +33,7 @@ namespace Game
             {
                 if (!state.GetPlayer().IsCrouching())
                 {
-                    state.GetPlayer().ApplyActionFlag(Player.PlayerAction.Down);
+                    state.GetPlayer().ShowPrompt(Player.Prompt.Down);
                 }
 
                 return true;

@@ -6,7 +6,7 @@ using App.Menus;
 
 namespace Game {
 	partial class Player: Entity {
-		public enum PlayerAction {
+		public enum Prompt {
 			None,
 			Action,
 			Down,
@@ -22,7 +22,7 @@ namespace Game {
 		PlayerState idle, turn, run, fall, climb, jumpUp, jump, crouch, shoot, step, ride, shimmy, death;
 		const int speed = 8;
 
-		PlayerAction PromptAction {
+		Prompt CurrentPrompt {
 			get;
 			set;
 		}
@@ -37,8 +37,8 @@ namespace Game {
 			set;
 		}
 
-		public PlayerAction GetAction() {
-			return PromptAction;
+		public Prompt GetPrompt() {
+			return CurrentPrompt;
 		}
 
 		public Facing GetFacing() {
@@ -170,8 +170,8 @@ namespace Game {
 			}
 		}
 
-		public void ApplyActionFlag(PlayerAction action) {
-			PromptAction = action;
+		public void ShowPrompt(Prompt prompt) {
+			CurrentPrompt = prompt;
 		}
 
 		public void SetHealth(int number) {
@@ -260,7 +260,7 @@ namespace Game {
 		}
 
 		public override void Update(DungeonScreen level) {
-			ApplyActionFlag(PlayerAction.None);
+			ShowPrompt(Prompt.None);
 			
 			state?.Update(this, level);
 

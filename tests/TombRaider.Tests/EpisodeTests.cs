@@ -125,7 +125,7 @@ public class EpisodeTests
             Load();
             var level = (DungeonScreen)Screen;
             Down(Keys.Right);
-            Until(() => level.GetPlayer().GetAction() == Player.PlayerAction.Down, 50);
+            Until(() => level.GetPlayer().GetPrompt() == Player.Prompt.Down, 50);
             Down();
             Hold(Keys.Down, 3);
             Assert.NotEqual("", Get<string>(level.GetHud(), "message"));
@@ -287,7 +287,7 @@ public class EpisodeTests
         {
             DungeonScreen level = Level(Floor(1, 3, true, Room(Ground, 14, 3, 3)));
             Down(Keys.Right);
-            Until(() => level.GetPlayer().GetAction() == Player.PlayerAction.Down, 30);
+            Until(() => level.GetPlayer().GetPrompt() == Player.Prompt.Down, 30);
             Down();
             Hold(Keys.Down, 3);
             Assert.Equal("Save crystal - the game has been saved", Get<string>(level.GetHud(), "message"));

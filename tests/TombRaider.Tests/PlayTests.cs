@@ -193,7 +193,7 @@ public class PlayTests
             DungeonScreen level = Level(Floor(5, 3, true, Room(Ground, 15, 5, 3, 19, 7, 3)));
             Player lara = level.GetPlayer();
             Frames();
-            Assert.Equal(Player.PlayerAction.Action, lara.GetAction());
+            Assert.Equal(Player.Prompt.Action, lara.GetPrompt());
             Hold(Keys.Q, 1);
             Until(() => Idle(lara));
             Assert.Equal(256, Position(lara).Y);
@@ -221,7 +221,7 @@ public class PlayTests
         {
             DungeonScreen level = Level(Floor(1, 3, true, Room(Ground, (byte)item, 3, 3)));
             Down(Keys.Right);
-            Until(() => level.GetPlayer().GetAction() == Player.PlayerAction.Down, 30);
+            Until(() => level.GetPlayer().GetPrompt() == Player.Prompt.Down, 30);
             Down();
             Frames();
             Hold(Keys.Down, 1);

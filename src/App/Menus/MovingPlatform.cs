@@ -48,7 +48,7 @@ namespace App.Menus
 
         public override void Update(DungeonScreen screen)
         {            
-            if (moving == 0 && Input.WasPressed(PlayerAction.Action) && screen.GetPlayer().GetAction() == Player.PlayerAction.Action && screen.GetPlayer().IsIdle())
+            if (moving == 0 && Input.WasPressed(PlayerAction.Action) && screen.GetPlayer().GetPrompt() == Player.Prompt.Action && screen.GetPlayer().IsIdle())
             {
                 if (screen.GetCurrentRoom().HasOpenAbove(screen.GetPlayer().TilePosition()))
                 {
@@ -103,7 +103,7 @@ namespace App.Menus
             if (base.HandleCollision(screen, playerHitbox))
             {
                 if (!screen.GetPlayer().IsCrouching())
-                    screen.GetPlayer().ApplyActionFlag(Player.PlayerAction.Action);
+                    screen.GetPlayer().ShowPrompt(Player.Prompt.Action);
                 return true;
             }
 
