@@ -68,7 +68,6 @@ namespace App.Menus
 namespace App.Menus
 {
     using Game;
-    using System;
 
     internal class PressurePlate : OverdrawSprite
     {
