@@ -128,7 +128,7 @@ namespace Game
 
             foreach (String s in words)
             {
-                if (font[opt].GetFont().MeasureString(tmp + s).Length() > widthLimit)
+                if (font[opt].GetFont().MeasureString(tmp + s).X > widthLimit)
                 {
                     str += tmp + "\n";
                     tmp = "";

@@ -332,7 +332,7 @@ namespace Game {
 			}
 			
 			public void Update(Player player, DungeonScreen level) {
-				if (Input.IsHeld(Game.PlayerAction.Left) ^ Input.IsHeld(Game.PlayerAction.Right) ^ Input.IsHeld(Game.PlayerAction.Down) ^ Input.IsHeld(Game.PlayerAction.Up) ^ Input.IsHeld(Game.PlayerAction.Jump) ^ Input.IsHeld(Game.PlayerAction.Step) ^ Input.IsHeld(Game.PlayerAction.Shoot)) {
+				if (Input.IsHeld(Game.PlayerAction.Left) || Input.IsHeld(Game.PlayerAction.Right) || Input.IsHeld(Game.PlayerAction.Down) || Input.IsHeld(Game.PlayerAction.Up) || Input.IsHeld(Game.PlayerAction.Jump) || Input.IsHeld(Game.PlayerAction.Step) || Input.IsHeld(Game.PlayerAction.Shoot)) {
 					if (Input.IsHeld(Game.PlayerAction.Left)) {
 						if (player.DirectionView == Facing.Right) {
 							player.ChangeState(player.turn);

@@ -80,7 +80,7 @@ namespace Game
         {
             try
             {
-                return new FileStream(content.RootDirectory + "/" + src, FileMode.Open);
+                return new FileStream(content.RootDirectory + "/" + src, FileMode.Open, FileAccess.Read);
             }
             catch (System.Exception e)
             {

@@ -82,8 +82,10 @@ namespace Game
                                 {
                                     try
                                     {
-                                        Enum.TryParse(bind.button, out Keys key);
-                                        keyboard[Input.ParseAction(bind.action)] = key;
+                                        if (Enum.TryParse(bind.button, out Keys key))
+                                        {
+                                            keyboard[Input.ParseAction(bind.action)] = key;
+                                        }
                                     }
                                     catch { }
                                 }
@@ -94,8 +96,10 @@ namespace Game
                                 {
                                     try
                                     {
-                                        Enum.TryParse(bind.button, out GamepadButton key);
-                                        gamepad[Input.ParseAction(bind.action)] = key;
+                                        if (Enum.TryParse(bind.button, out GamepadButton key))
+                                        {
+                                            gamepad[Input.ParseAction(bind.action)] = key;
+                                        }
                                     }
                                     catch { }
                                 }
